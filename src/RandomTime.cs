@@ -1,0 +1,11 @@
+using System;
+
+namespace TASysTest
+{
+  [Serializable]
+  public class RandomTime
+  {
+    public int maxTime;
+    public int setTime = -1;
+  }
+}

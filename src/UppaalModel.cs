@@ -1,0 +1,7 @@
+using System;
+namespace TASysTest
+{
+  public enum VariableType { Integer, Boolean, Channel, Clock }
+
+  public enum UppaalTypes { Int, Bool, Chan, Clock, BoundedInt }
+}

@@ -1,0 +1,4 @@
+namespace TASysTest
+{
+  public delegate void CloseDelagate();
+}
