@@ -535,7 +535,8 @@ namespace TASysTest
 
         private void learningWindowToolStripMenuItem_Click(object sender, EventArgs e)
         {
-           
+            _learningForm.Show();
+            _learningForm.Activate();
         }
      
         private void CloseConnection_Tick(object sender, EventArgs e)

@@ -114,6 +114,7 @@ namespace TASysTest
             Directory.CreateDirectory("Models/Classification");
             Directory.CreateDirectory("Models/Ranking");
             Directory.CreateDirectory("Data");
+            Directory.CreateDirectory("Screens");
 
             histogramCache = new Dictionary<string, histogramCasheLine>();
 
@@ -169,7 +170,7 @@ namespace TASysTest
             Log = string.Empty;
 
             if (useExam)
-                _adaptor = new DummyAdaptor();
+                _adaptor = new EXAMAdaptor(host, Settings.Default.ExamPort);
             else
                 _adaptor = new VeriStandAdaptor(host, varNames);
             try
@@ -959,7 +960,7 @@ namespace TASysTest
                 histogramCache[combine] = new histogramCasheLine();
                 
                 var path = Path.GetFileName(Settings.Default.ModelPath);
-                path = path.Substring(0, path.Length - 5);
+                path = "Data/" + path;
                 path += ".histogramData";
                 StreamWriter file_buffer = new StreamWriter(path, true);
                 foreach (var templ in TemplateInstances)     // adding all acitve nodes
