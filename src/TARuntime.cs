@@ -515,7 +515,7 @@ namespace TASysTest
                         var assign = e.assign[j];
                         if (assign == null) continue;
                         assign.Declaration = removeEdge.Template.declaration;
-                        Lists.currentInvariantInString = assigns[j];
+                        Lists.currentInvariantInString = assigns.ElementAtOrDefault(j);
 
                         assign.Evaluate();
                     }
@@ -697,7 +697,7 @@ namespace TASysTest
                             var assign = te.Edge.assign[j];
                             if (assign == null) continue;
                             assign.Declaration = te.Template.declaration;
-                            Lists.currentInvariantInString = assigns[j];
+                            Lists.currentInvariantInString = assigns.ElementAtOrDefault(j);
                             assign.Evaluate();
                         }
                         Lists.currentInvariantInString = "";
@@ -1247,7 +1247,7 @@ namespace TASysTest
 
         private void Replace(Expression expr, Dictionary<string, string> referencies)
         {
-            switch (expr.Type)
+            switch (expr?.Type)
             {
                 case ExpressionType.Assign:
                     {
@@ -1335,7 +1335,7 @@ namespace TASysTest
             var p = template.Parameter.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             for (var i = 0; i < v.Length; i++)
             {
-                var key = p[i].Substring(p[i].IndexOf("&", StringComparison.Ordinal) + 1).Trim();
+                var key = p[i].Trim().Split(' ', '&').Last();
 
                 var val = v[i].Trim();
                 Log += "Pairing all '" + key + "' instances with the global variable " + val + Environment.NewLine;

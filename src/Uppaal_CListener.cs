@@ -413,7 +413,7 @@ namespace TASysTest
                     BoundedInteger b = new BoundedInteger();
                     b.lowerBound = Convert.ToInt32(context.children[2].GetText());
                     b.upperBound = Convert.ToInt32(context.children[4].GetText());
-                    b.value = Convert.ToInt32(context.children[7].GetText());
+                    b.value = Convert.ToInt32(context.children[8].GetText());
                     b.name = context.children[6].GetText();
                     declaration.boundedInteger.AddLast(b);
                 }
@@ -422,7 +422,7 @@ namespace TASysTest
                     BoundedInteger b = new BoundedInteger();
                     b.lowerBound = Convert.ToInt32(context.children[2].GetText());
                     b.upperBound = Convert.ToInt32(context.children[4].GetText());
-                    b.value = Convert.ToInt32(context.children[7].GetText());
+                    b.value = Convert.ToInt32(context.children[8].GetText());
                     b.name = context.children[6].GetText();
                     Body bd = (Body)ReturnRelevantNonVisitedObjNode(objTree).obj;
                     bd.boundedInteger.AddLast(b);
@@ -635,7 +635,7 @@ namespace TASysTest
 
             if (currentStructure != null && !declaration.structures.Contains(currentStructure) && currentStructure.name != null)
             {
-                if (context.children.Count == 5 || context.children.Count == 8)
+                if (context.children.Count == 5 || context.children.Count == 6 || context.children.Count == 8)
                 {
                     declaration.structures.AddLast(currentStructure);
                     currentStructure = null;
@@ -824,7 +824,7 @@ namespace TASysTest
             function.type = new int[(context.children.Count + 1) / 2];
             if (context.children == null)
                 return;
-            for (int i = 0; i <= (context.children.Count + 3) / 2; i += 2)
+            for (int i = 0; i < context.children.Count; i += 2)
             {
                 if (i >= context.children.Count)
                     return;
