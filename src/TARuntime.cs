@@ -250,6 +250,7 @@ namespace TASysTest
                 v.SetInitValue();
 
             TraceLog = new TraceLogger();
+            stopRun = false;
             _adaptor.WriteVariables(allVariables);
             _adaptor.ReadVariables(allVariables);
             coverageStats.clear();
