@@ -255,6 +255,7 @@ namespace TASysTest
             _adaptor.ReadVariables(allVariables);
             coverageStats.clear();
             stepsCount = 0;
+            numberOfUrgentStates = numberOfCommittedStates = 0;
         }
 
         public void ResetActiveNodes()
@@ -684,11 +685,11 @@ namespace TASysTest
                         }
                         te.Template.lastEdges.Enqueue(te.Edge.Index);
                     }
-                    stepsCount++;
-                    coverageStats.exportStepData("Data/results" + MLtype.ToString() + statisticType.ToString() + kolo.ToString() + ".txt", stepsCount);
-
                     te.Template.CoverageUpdate(te.Edge);
                     if (qualityMeassure) coverageStats.add(te.Template.Name, te.Edge.Index);
+
+                    stepsCount++;
+                    coverageStats.exportStepData("Data/results" + MLtype.ToString() + statisticType.ToString() + kolo.ToString() + ".txt", stepsCount);
 
                     if (te.Edge.assign != null)
                     {
@@ -972,8 +973,9 @@ namespace TASysTest
                         if (histogramCache.ContainsKey(combine) && !histogramCache[combine].edge.Contains(e.ToString()))
                         {
                             histogramCache[combine].Add(e.ToString(), e.histogram);
-                            file_buffer.WriteLine(combine + ":" + e.ToString() + " " + h.ToString(x++));
+                            file_buffer.WriteLine(combine + ":" + e.ToString() + " " + h.ToString(x));
                         }
+                        x++;
                     }
                 }
                 file_buffer.Close();
