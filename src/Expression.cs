@@ -130,6 +130,12 @@ namespace TASysTest
                 case "--":
                     v = LeftExpr.Ref();
                     return Set(v, Get(v) - 1) + 1;
+                case "pre++":
+                    v = LeftExpr.Ref();
+                    return Set(v, Get(v) + 1);
+                case "pre--":
+                    v = LeftExpr.Ref();
+                    return Set(v, Get(v) - 1);
                 case "!":
                     return LeftExpr.Evaluate() == 0 ? 1 : 0;
                 case "&&":

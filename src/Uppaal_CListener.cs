@@ -245,10 +245,9 @@ namespace TASysTest
                 }
                 Expression functionCall;
                 if (functionCallArgs != null)
-                    functionCall = new FunctionCall(tree.trees.First<ExpressionTree>().primitiveElement, functionCallArgs.ToArray());
+                    functionCall = new FunctionCall(tree.trees.First<ExpressionTree>().primitiveElement, tree.trees.Skip(1).Select(BuildExpressionFromTree).ToArray());
                 else functionCall = new FunctionCall(tree.trees.First<ExpressionTree>().primitiveElement, null);
                 functionCall.Type = ExpressionType.FunctionCall;
-                functionCallArgs = new System.Collections.Generic.LinkedList<Expression>();
                 return functionCall;
             }
             else if (tree.type == ExpressionType.StructVal)
@@ -687,7 +686,7 @@ namespace TASysTest
             {
                 if (context.children[0].GetText().Equals("++"))
                 {
-                    list.trees.AddLast(new ExpressionTree() { type = ExpressionType.MathExpr, primitiveElement = "++", name = "++", visited = true });
+                    list.trees.AddLast(new ExpressionTree() { type = ExpressionType.MathExpr, primitiveElement = "pre++", name = "++", visited = true });
                     list.type = ExpressionType.MathExpr;
                 }
                 if (context.children[1].GetText().Equals("++"))
@@ -697,7 +696,7 @@ namespace TASysTest
                 }
                 else if (context.children[1].GetText().Equals("--") || context.children[0].GetText().Equals("--"))
                 {
-                    list.trees.AddLast(new ExpressionTree() { type = ExpressionType.MathExpr, primitiveElement = "--", name = "--", visited = true });
+                    list.trees.AddLast(new ExpressionTree() { type = ExpressionType.MathExpr, primitiveElement = context.children[0].GetText().Equals("--") ? "pre--" : "--", name = "--", visited = true });
                     list.type = ExpressionType.MathExpr;
                 }
                 else if (context.children[0].GetText().Equals("!"))
