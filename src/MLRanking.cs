@@ -21,13 +21,21 @@ namespace TASysTest
             }
             else
             {
-                var data = mlContext.Data.LoadFromTextFile<LearningData>("Data/LearningData.txt", ' ');
+                // rows in blocks of consecutive walk steps form the groups ranked against each other
+                var data = mlContext.Data.LoadFromEnumerable(mlContext.Data.CreateEnumerable<LearningData>(mlContext.Data.LoadFromTextFile<LearningData>("Data/LearningData.txt", ' '), false)
+                    .Select((d, i) => new LearningDataRanking
+                    {
+                        hist0 = d.hist0, hist1 = d.hist1, hist2 = d.hist2, hist3 = d.hist3, hist4 = d.hist4,
+                        hist5 = d.hist5, hist6 = d.hist6, hist7 = d.hist7, hist8 = d.hist8, hist9 = d.hist9, takeCount = d.takeCount,
+                        LabelAverage = d.LabelAverage, LabelMedian = d.LabelMedian, LabelMin = d.LabelMin, LabelMax = d.LabelMax, LabelMaxAvg = d.LabelMaxAvg,
+                        GroupId = i / 100
+                    }));
                 var label = new[] { "LabelAverage", "LabelMedian", "LabelMin", "LabelMax", "LabelMaxAvg" }[(int)statisticType];
 
-                // labels are quality * 10 (0..10), ranked as whole relevance grades, rows grouped by take count
+                // labels are quality * 10, ranked as whole relevance grades 0..10
                 var rankingData = mlContext.Transforms.Concatenate("Features", "hist0", "hist1", "hist2", "hist3", "hist4", "hist5", "hist6", "hist7", "hist8", "hist9", "takeCount")
                     .Append(mlContext.Transforms.Expression("Label", "x => round(x)", label))
-                    .Append(mlContext.Transforms.Conversion.MapValueToKey("GroupId", "takeCount"))
+                    .Append(mlContext.Transforms.Conversion.MapValueToKey("GroupId"))
                     .Fit(data).Transform(data);
 
                 var options = new FastTreeRankingTrainer.Options { CustomGains = Enumerable.Range(0, 11).Select(i => Math.Pow(2, i) - 1).ToArray() };
