@@ -260,7 +260,10 @@ namespace TASysTest {
                     labelIndex = i;
                 }
             }
-            return labelIndex;
+            // score i belongs to the i-th label value met in the learning data, not to the value i
+            VBuffer<float> labels = default;
+            predictionEngine.OutputSchema["PredictedLabel"].GetKeyValues(ref labels);
+            return labels.GetItemOrDefault(labelIndex);
         }
 
         public override int GetMLRelevace(int[] hist) {
