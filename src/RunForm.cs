@@ -277,7 +277,6 @@ namespace TASysTest
         {
             reset(false);
             var val = 1;
-            _runTest = true;
             double start = Heartbeat.MonotoneTime;
             _learningForm.startTime = start;
             _learningForm.run = true;
@@ -359,7 +358,8 @@ namespace TASysTest
 
                 if (saveGif && cnt > traveLog?.TraceLines.Count - step)
                 {
-                    addGifFrame.Set();
+                    foreach (var tap in _panelsToUpdate)
+                        tap.gifAddFrame();
                 }
                 val++;
             }
@@ -406,9 +406,9 @@ namespace TASysTest
 
         private void CheckTime()
         {
+            _autoLogoutVal = decimal.ToInt32(minToCloseCon.Value);
             if (!enableAutoLogout.Checked)
                 return;
-            _autoLogoutVal = decimal.ToInt32(minToCloseCon.Value);
             enableAutoLogout.Enabled = false;
             minToCloseCon.Enabled = false;
             countdown.Enabled = true;
@@ -420,6 +420,7 @@ namespace TASysTest
         {
             if (_runTest)
                 return;
+            _runTest = true;
             bez = false;
             labelTraceCount.Text = @"Trace erased!";
             buttonStop.Enabled = true;

@@ -159,7 +159,15 @@ namespace TASysTest
             Refresh();
         }
 
+        // the GIF frames are drawn on other threads: GDI+ objects (Brushes.White, the fonts) must not be used by two at once
+        private static readonly object DrawLock = new object();
         private void DrawTemplate(Graphics graphic, int width, int height)
+        {
+            lock (DrawLock)
+                DrawTemplateLocked(graphic, width, height);
+        }
+
+        private void DrawTemplateLocked(Graphics graphic, int width, int height)
         {
             graphic.Clear(Color.White);
             graphic.ResetTransform();
