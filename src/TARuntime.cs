@@ -371,7 +371,7 @@ namespace TASysTest
                         break;
                     case StrategyType.Heuristics:
                         int minTakeCount = FindLowestEdgeTakeCountNumber(edgesToTake, syncEdgesToTake);
-                        removeEdge = ((edgesToTake.Where(te => te.Edge.takeCount == minTakeCount).OrderByDescending(te => te.Edge.Relevance)).ToArray())[0];
+                        removeEdge = ((edgesToTake.Where(te => FindLowestEdgeTakeCountNumber(new List<TemplateAndEdge> { te }, syncEdgesToTake) == minTakeCount).OrderByDescending(te => te.Edge.Relevance)).ToArray())[0];
                         break;
                     case StrategyType.AIRandom:
 
