@@ -11,7 +11,9 @@ namespace TASysTest
     public abstract class Expression
     {
         public ExpressionType Type;
-        public Declaration Declaration;
+        // Names resolve in the declaration last set on a statement, then in the global one
+        public Declaration Declaration { get => declaration; set => Lists.declaration = declaration = value; }
+        private Declaration declaration;
 
         // The scopes of the function being run, innermost last
         protected static List<Func<string, object>> scopes = new List<Func<string, object>>();
@@ -272,11 +274,7 @@ namespace TASysTest
         {
             if (FunctionName == "Execute")
             {
-                // interpret() in the call parses again, which replaces Lists.declaration
-                var declaration = Lists.declaration;
-                var result = Lists.currentRuntime.Execute(executeArg ?? Lists.currentInvariantInString);
-                Lists.declaration = declaration;
-                return result;
+                return Lists.currentRuntime.Execute(executeArg ?? Lists.currentInvariantInString);
             }
             return Lists.declaration.functions.Concat(Lists.globalDeclaration.functions).First(f => f.Name == FunctionName).Call(Args);
         }

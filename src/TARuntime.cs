@@ -1473,7 +1473,10 @@ namespace TASysTest
                 // If the function happens to be interpret(), solve the expresion in comma as a math expression
                 if (functionName.Equals("interpret"))
                 {
+                    // parsing replaces Lists.declaration; evaluate in the template's
+                    var declaration = Lists.declaration;
                     TASystem.CheckSyntax(args);
+                    Lists.declaration = declaration;
                     newExpr = Lists.edgeOrNodeExpression.Evaluate().ToString();
                     numberOfChars++;
                 }

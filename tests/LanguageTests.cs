@@ -35,7 +35,7 @@ void add(int &amp;r, int v) { r = r + v; v = 0; }</declaration>
 <label kind=""guard"">sum(N) == 40 &amp;&amp; n &gt; k &amp;&amp; b</label>
 <label kind=""assignment"">a[0] = p.v + 9, s.f = a[0] * 2 + lim, n = n + k + free</label></transition>
 <transition><source ref=""id1""/><target ref=""id0""/>
-<label kind=""assignment"">Execute(/* Obj.m(1, interpret(x + 1)) */)</label></transition>
+<label kind=""assignment"">Execute(/* Obj.m(1, interpret(x + loc)) */)</label></transition>
 </template>
 <system>P1 = T(x, 3);
 system P1;</system></nta>";
