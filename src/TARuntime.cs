@@ -256,6 +256,9 @@ namespace TASysTest
             coverageStats.clear();
             stepsCount = 0;
             numberOfUrgentStates = numberOfCommittedStates = 0;
+            edgeWithRandomTime.Clear();
+            edgeWithRandomTimeSync.Clear();
+            LastxEdges.Clear();
         }
 
         public void ResetActiveNodes()
@@ -306,12 +309,12 @@ namespace TASysTest
 
                     var templateAndEdge = new TemplateAndEdge(template, edge, i, j);
 
-                    if (takingEdges.ContainsKey(template))
+                    if (isOk && takingEdges.ContainsKey(template))
                     {
                         takingEdges[template].Add(templateAndEdge);
 
                     }
-                    else
+                    else if (isOk)
                     {
                         takingEdges[template] = new List<TemplateAndEdge>();
                         takingEdges[template].Add(templateAndEdge);
@@ -350,12 +353,16 @@ namespace TASysTest
                 Edge e = null;
                 TemplateAndEdge removeEdge = null;
 
-                /* A synchronizing pair is still waiting for its random time */
+                /* A synchronizing pair is still waiting for its random time: its input edge is taken as a timed edge */
                 if (edgeWithRandomTimeSync.Count > 0)
                 {
-                    edgeHandled = true;
-                    break;
+                    var pending = edgeWithRandomTimeSync.ElementAt(0);
+                    edgeWithRandomTime.Add(pending.Key, pending.Value);
+                    edgeWithRandomTimeSync.Remove(pending.Key);
                 }
+
+                /* No edge is enabled, only the timed edge is waiting */
+                if (edgesToTake.Count == 0) edgesToTake.Add(edgeWithRandomTime.ElementAt(0).Key);
 
                 ComputeHistograms(ref edgesToTake, ref syncEdgesToTake);
 
@@ -411,6 +418,7 @@ namespace TASysTest
                                 edgesToTake.Remove(removeEdge);
                                 takingEdges[template1].Remove(removeEdge);
                                 numberOfCommittedStates--;
+                                break;
                             }
                         }
                     }
@@ -481,6 +489,8 @@ namespace TASysTest
                 if (e.Target.type == "committed" && !CheckIfStepIsPossible(removeEdge.Template, e.Target))
                 {
                     if (previousNode.type != "committed") edgesToTake.Remove(removeEdge);
+                    removeEdge.Template.ActiveNode = previousNode;
+                    e.takeCount--;
                     continue;
                 }
 
@@ -536,8 +546,9 @@ namespace TASysTest
                         LastxEdges.Enqueue(removeEdge);
                         if (LastxEdges.Count >= MLDepth)
                         {
-                            List<double> quality = compareWalk(LastxEdges, LastxEdges.Dequeue().Edge);
-                            saveWalk(removeEdge.Edge, quality);
+                            var oldest = LastxEdges.Dequeue().Edge;
+                            List<double> quality = compareWalk(LastxEdges, oldest);
+                            saveWalk(oldest, quality);
 
                         }
                     }
@@ -657,6 +668,7 @@ namespace TASysTest
                     if (te.Edge.Target.type == "committed" && !CheckIfStepIsPossible(te.Template, te.Edge.Target))
                     {
                         if (previousNode1.type != "committed") syncEdgesToTake.Remove(te);
+                        te.Edge.takeCount--;
                         continue;
                     }
 
@@ -672,12 +684,13 @@ namespace TASysTest
                         LastxEdges.Enqueue(te);
                         if (LastxEdges.Count >= MLDepth)
                         {
-                            List<double> quality = compareWalk(LastxEdges, LastxEdges.Dequeue().Edge);
-                            saveWalk(te.Edge, quality);
+                            var oldest = LastxEdges.Dequeue().Edge;
+                            List<double> quality = compareWalk(LastxEdges, oldest);
+                            saveWalk(oldest, quality);
                         }
                     }
 
-                    lock (removeEdge.Template.lastEdges)
+                    lock (te.Template.lastEdges)
                     {
                         if (te.Template.lastEdges.Count >= 4)
                         {
@@ -774,9 +787,9 @@ namespace TASysTest
         private bool CheckIfStepIsPossible(Template t, Node node)
         {
             int numberOfSyncEdges = 0;
-            for (var j = 0; j < t.ActiveNode.OutEdges.Count; j++)
+            for (var j = 0; j < node.OutEdges.Count; j++)
             {
-                var edge = t.ActiveNode.OutEdges[j];
+                var edge = node.OutEdges[j];
 
                 bool isOk = true;
 
@@ -1196,6 +1209,7 @@ namespace TASysTest
                     if (e.assign != null)
                         foreach (var assign in e.assign)
                         {
+                            if (assign == null) continue;
                             assign.Declaration = t.declaration;
                             assign.Evaluate();
                         }
@@ -1209,6 +1223,7 @@ namespace TASysTest
                     if (e1.assign != null)
                         foreach (var assign in e1.assign)
                         {
+                            if (assign == null) continue;
                             assign.Declaration = t1.declaration;
                             assign.Evaluate();
                         }
@@ -1226,6 +1241,7 @@ namespace TASysTest
                     if (e.assign != null)
                         foreach (var assign in e.assign)
                         {
+                            if (assign == null) continue;
                             assign.Declaration = t.declaration;
                             assign.Evaluate();
                         }

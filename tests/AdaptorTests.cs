@@ -13,11 +13,11 @@ namespace TASysTest.Tests
 {
     public class AdaptorTests
     {
-        // a -> b assigns x and calls the system under test, b -> c enters an invariant that x breaks
+        // a -> b assigns x a value longer than the read command and calls the system under test, b -> c enters an invariant that x breaks
         private const string Model = @"<nta><declaration>int x = 0;</declaration><template><name>T</name><declaration></declaration>
 <location id=""a"" x=""0"" y=""0""><name>a</name></location><location id=""b"" x=""0"" y=""0""><name>b</name></location>
 <location id=""c"" x=""0"" y=""0""><name>c</name><label kind=""invariant"">x &lt; 1</label></location><init ref=""a""/>
-<transition><source ref=""a""/><target ref=""b""/><label kind=""assignment"">x = x + 2,
+<transition><source ref=""a""/><target ref=""b""/><label kind=""assignment"">x = x + 1000000,
 Execute(/* Obj.method(1) */)</label></transition>
 <transition><source ref=""b""/><target ref=""c""/></transition></template>
 <system>P = T();
@@ -76,7 +76,7 @@ system P;</system></nta>";
                 Assert.Contains("Obj.method(1) was successfully executed.", runtime.Log);
                 runtime.allVariables["x"].Value = 7;
                 Assert.False(runtime.Step());
-                Assert.Equal(2, runtime.allVariables["x"].Value);
+                Assert.Equal(1000000, runtime.allVariables["x"].Value);
                 Assert.True(await runtime.StopAdaptor(), runtime.Log);
             }
             finally
@@ -87,7 +87,7 @@ system P;</system></nta>";
 
             Assert.Equal("load", received[0]);
             Assert.Contains("execute RealObj.getInstance().realMethod(1)", received);
-            Assert.Contains("write X 2", received);
+            Assert.Contains("write X 1000000", received);
             Assert.Contains("read X", received);
             Assert.Contains("failure Invariant failed: x < 1", received);
             Assert.Equal("stop", received[received.Count - 1]);
@@ -105,8 +105,8 @@ system P;</system></nta>";
 
             double x;
             channels.GetSingleChannelValue("x", out x);
-            Assert.Equal(7, x);
-            Assert.Equal(7, runtime.allVariables["x"].Value);
+            Assert.Equal(1000005, x);
+            Assert.Equal(1000005, runtime.allVariables["x"].Value);
             Assert.Contains("Error when calling exam function: VeriStand has no methods to call", runtime.Log);
             Assert.True(await runtime.StopAdaptor(), runtime.Log);
         }

@@ -103,7 +103,7 @@ namespace TASysTest.Tests
                 for (var i = 0; i < 6; i++)
                     Assert.True(runtime.Step());
 
-                // from the fourth step on, each step adds the row of the edge it took
+                // from the fourth step on, each step adds the row of the edge taken three steps before it, rated by the walk since
                 var rows = File.ReadAllLines(LearningData);
                 Assert.Equal("old row", rows[0]);
                 Assert.Equal(4, rows.Length);
@@ -111,11 +111,11 @@ namespace TASysTest.Tests
                 {
                     var columns = row.Split(' ').Select(c => float.Parse(c, CultureInfo.InvariantCulture)).ToArray();
                     Assert.Equal(16, columns.Length);
-                    // the self-loop on a: its histogram counts itself at relevance 2; the take count follows
+                    // l0 -> a, then the self-loop on a: each histogram counts the loop at relevance 2; the take count follows
                     Assert.Equal(new float[] { 0, 0, 1, 0, 0, 0, 0, 0, 0, 0 }, columns.Take(10));
                     Assert.All(columns.Skip(11), l => Assert.InRange(l, 0, 10));
                 }
-                Assert.Equal(new float[] { 3, 4, 5 }, rows.Skip(1).Select(r => float.Parse(r.Split(' ')[10], CultureInfo.InvariantCulture)));
+                Assert.Equal(new float[] { 1, 4, 5 }, rows.Skip(1).Select(r => float.Parse(r.Split(' ')[10], CultureInfo.InvariantCulture)));
             }
             finally
             {

@@ -198,8 +198,9 @@ namespace TASysTest.Adaptation
           stream.Write(cmd, 0, cmd.Length);
 
           // Receive the response from the exam executor
-          int bytes = stream.Read(cmd, 0, cmd.Length);
-          var response = new Response(cmd, bytes);
+          var data = new byte[1024];
+          int bytes = stream.Read(data, 0, data.Length);
+          var response = new Response(data, bytes);
           variables[name].Value = response.Payload;
         }
       }
