@@ -367,8 +367,11 @@ namespace TASysTest
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
 
             DrawTemplate(graphics, bitmap.Width, bitmap.Height);
+            graphics.Dispose();
             gifFrame++;
+            // AddFrame keeps a copy of the frame, not the bitmap
             gif.AddFrame(bitmap);
+            bitmap.Dispose();
         }
 
         public void disposeGif()

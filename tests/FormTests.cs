@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -64,6 +65,20 @@ system P1, P2;</system></nta>";
                 Thread.Sleep(10);
             }
             Assert.True(done(), "timed out");
+        }
+
+#pragma warning disable 0649 // filled in by mallinfo2
+        private struct MallInfo2 { public UIntPtr arena, ordblks, smblks, hblks, hblkhd, usmblks, fsmblks, uordblks, fordblks, keepcost; }
+#pragma warning restore 0649
+
+        [DllImport("libc")]
+        private static extern MallInfo2 mallinfo2();
+
+        // bytes malloc has handed out and not had back: GDI+ keeps bitmaps there
+        private static long Allocated()
+        {
+            var m = mallinfo2();
+            return (long)m.hblkhd + (long)m.uordblks;
         }
 
         private static bool Idle(RunForm form) => Field<ComboBox>(form, "covCritComboBox").Enabled;
@@ -177,6 +192,20 @@ system P1, P2;</system></nta>";
                 foreach (var gif in gifs)
                     using (var image = Image.FromFile(gif))
                         Assert.Equal(3, image.GetFrameCount(FrameDimension.Time));
+
+                // a frame's full HD bitmap is freed once the GIF has copied it, none is left waiting for the finalizer
+                var panel = Field<List<TAPanel>>(form, "_panelsToUpdate")[0];
+                panel.createGif(Path.Combine(Path.GetTempPath(), "FormTestsFrames"));
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                for (var i = 0; i < 3; i++)
+                    panel.gifAddFrame();
+                var held = Allocated();
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                var freed = held - Allocated();
+                Assert.True(freed < 4000000, $"the finalizer freed {freed} bytes");
+                panel.disposeGif();
             }
         }
 
