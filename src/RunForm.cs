@@ -144,6 +144,7 @@ namespace TASysTest
             if (!zoomed)
             {
                 zoomedPanel = new TAPanel { DisplayTemplate = _runtime.TemplateInstances[panelIndex] };
+                tlpZ?.Dispose();
                 tlpZ = new TableLayoutPanel();
                 int tlpMinColumnCount = 1;
                 int tlptMinRowCount = 1;
@@ -239,6 +240,8 @@ namespace TASysTest
         {
             buttonStop.PerformClick();
             textBoxLog.Text = @"Stopped!" + Environment.NewLine + _runtime.Log;
+            if (e.Error != null)
+                textBoxLog.Text += Environment.NewLine + e.Error.Message;
             _runtime.StepWithCondition = false;
             buttonStop.Enabled = false;
             covCritComboBox.Enabled = true;
@@ -252,8 +255,10 @@ namespace TASysTest
         private void Bw_RunWorkerCompletedFromTrace(object sender, RunWorkerCompletedEventArgs e)
         {
             textBoxLog.Text = @"Stopped!" + Environment.NewLine + _runtime.Log;
+            if (e.Error != null)
+                textBoxLog.Text += Environment.NewLine + e.Error.Message;
             if(Lists.deadlock)
-                textBoxLog.Text += " /n deadlock";
+                textBoxLog.Text += Environment.NewLine + "deadlock";
             buttonStop.Enabled = false;
             for (var i = 0; i < _runtime.TemplateInstances.Count; i++)
                 _runtime.TemplateInstances[i].lastEdges.Clear();
@@ -339,42 +344,47 @@ namespace TASysTest
             var val = 1;
             _runTest = true;
             double start = Heartbeat.MonotoneTime;
-            while (_runTest)
+            try
             {
-                while (Heartbeat.MonotoneTime < start + val * _interval)
-                    Thread.Sleep(0);
-
-                if (!_runtime.StepFromTraceLine(traveLog?.TraceLines[cnt++]))
+                while (_runTest)
                 {
-                    _runTest = false;
-                    break;
-                }
+                    while (Heartbeat.MonotoneTime < start + val * _interval)
+                        Thread.Sleep(0);
 
-                if (cnt >= traveLog?.TraceLines.Count)
-                {
-                    _runTest = false;
-                    break;
-                }
+                    if (!_runtime.StepFromTraceLine(traveLog?.TraceLines[cnt++]))
+                    {
+                        _runTest = false;
+                        break;
+                    }
 
-                if (saveGif && cnt > traveLog?.TraceLines.Count - step)
-                {
-                    foreach (var tap in _panelsToUpdate)
-                        tap.gifAddFrame();
+                    if (cnt >= traveLog?.TraceLines.Count)
+                    {
+                        _runTest = false;
+                        break;
+                    }
+
+                    if (saveGif && cnt > traveLog?.TraceLines.Count - step)
+                    {
+                        foreach (var tap in _panelsToUpdate)
+                            tap.gifAddFrame();
+                    }
+                    val++;
                 }
-                val++;
             }
-
-            if (saveGif)
+            finally
             {
-                terminate = true;
-                addGifFrame.Set();
-                gifThread.Join();
-                foreach (var tap in _panelsToUpdate)
+                if (saveGif)
                 {
-                    tap.disposeGif();
-                }
+                    terminate = true;
+                    addGifFrame.Set();
+                    gifThread.Join();
+                    foreach (var tap in _panelsToUpdate)
+                    {
+                        tap.disposeGif();
+                    }
 
-                saveGif = false;
+                    saveGif = false;
+                }
             }
 
         }
@@ -472,19 +482,21 @@ namespace TASysTest
 
         private void buttonLoadTrace_Click(object sender, EventArgs e)
         {
-            var ofd = new OpenFileDialog {Filter = @"*.xml|*.xml"};
-            if (ofd.ShowDialog() != DialogResult.OK)
-                return;
+            using (var ofd = new OpenFileDialog {Filter = @"*.xml|*.xml"})
+            {
+                if (ofd.ShowDialog() != DialogResult.OK)
+                    return;
 
-            _traceLogger.Load(ofd.FileName);
-            UpdateTraceCount();
+                _traceLogger.Load(ofd.FileName);
+                UpdateTraceCount();
+            }
         }
 
         private void ButtonSaveTrace_Click(object sender, EventArgs e)
         {
-            var sfd = new SaveFileDialog { Filter = @"*.xml|*.xml"};
-            if(sfd.ShowDialog() == DialogResult.OK)
-                _traceLogger.Save(sfd.FileName);
+            using (var sfd = new SaveFileDialog { Filter = @"*.xml|*.xml"})
+                if(sfd.ShowDialog() == DialogResult.OK)
+                    _traceLogger.Save(sfd.FileName);
         }
 
         private void TrackBarInterval_Scroll(object sender, EventArgs e) => labelInterval.Text = $@"Run tick interval = {trackBarInterval.Value} ms";

@@ -14,6 +14,7 @@ namespace TASysTest
         private float _NailWidth = 5;
         private AnimatedGifCreator gif;
         private BufferedGraphics bg;
+        private Graphics bgTarget;
         private Font TextFont;
         private PointF _TemplateOrigin = new PointF(), _TemplateMax = new PointF();
         private Template _DisplayTemplate;
@@ -62,7 +63,7 @@ namespace TASysTest
 
         public TAPanel()
         {
-            bg = BufferedGraphicsManager.Current.Allocate(CreateGraphics(), DisplayRectangle);
+            bg = BufferedGraphicsManager.Current.Allocate(bgTarget = CreateGraphics(), DisplayRectangle);
             bg.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
             bg.Graphics.Clear(Color.Black);
             pfc = new PrivateFontCollection();
@@ -81,7 +82,9 @@ namespace TASysTest
         {
             base.OnResize(eventargs);
 
-            bg = BufferedGraphicsManager.Current.Allocate(CreateGraphics(), DisplayRectangle);
+            bg.Dispose();
+            bgTarget.Dispose();
+            bg = BufferedGraphicsManager.Current.Allocate(bgTarget = CreateGraphics(), DisplayRectangle);
             bg.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
 
             DrawTemplate(bg.Graphics, DisplayRectangle.Width, DisplayRectangle.Height);
@@ -174,13 +177,13 @@ namespace TASysTest
 
             string time = Heartbeat.MonotoneTime.ToString("F6");
             SizeF tSize = graphic.MeasureString(time, TextFont);
-            graphic.DrawString(time, TextFont, new SolidBrush(Color.White), width - tSize.Width, height - tSize.Height);
+            graphic.DrawString(time, TextFont, Brushes.Black, width - tSize.Width, height - tSize.Height);
 
             if (_DisplayTemplate != null)
             {
                 var tName = _DisplayTemplate.Name;
                 var tSize2 = graphic.MeasureString(tName, TextFont);
-                graphic.DrawString(tName, TextFont, new SolidBrush(Color.White), width - tSize2.Width, height - 2 * tSize2.Height);
+                graphic.DrawString(tName, TextFont, Brushes.Black, width - tSize2.Width, height - 2 * tSize2.Height);
 
             }
 
@@ -188,7 +191,7 @@ namespace TASysTest
             {
                 var tName = gifFrame.ToString();
                 var tSize2 = graphic.MeasureString(tName, TextFont);
-                graphic.DrawString(tName, TextFont, new SolidBrush(Color.White), width - tSize2.Width, height -  3 * tSize2.Height);
+                graphic.DrawString(tName, TextFont, Brushes.Black, width - tSize2.Width, height -  3 * tSize2.Height);
             }
 
             if (mHover)
@@ -258,14 +261,16 @@ namespace TASysTest
                     if (EdgeTrace[i] == e.Index)
                     {
                         newE = cEdgeTrace[i + plus];
-                        for (int j = 0; j < Points.Count - 1; j++)
-                            graphic.DrawLine(new Pen(newE, 10), Points[j], Points[j + 1]);
+                        using (Pen tracePen = new Pen(newE, 10))
+                            for (int j = 0; j < Points.Count - 1; j++)
+                                graphic.DrawLine(tracePen, Points[j], Points[j + 1]);
                     }
                 }
 
                 newE = System.Drawing.Color.FromArgb(255, cEdge);
-                for (int j = 0; j < Points.Count - 1; j++)
-                    graphic.DrawLine(new Pen(newE), Points[j], Points[j + 1]);
+                using (Pen edgePen = new Pen(newE))
+                    for (int j = 0; j < Points.Count - 1; j++)
+                        graphic.DrawLine(edgePen, Points[j], Points[j + 1]);
 
 
                 double angle = Math.Atan2(Points[Points.Count - 2].Y - e.Target.Y, Points[Points.Count - 2].X - e.Target.X);
@@ -338,7 +343,6 @@ namespace TASysTest
             }
 
             graphic.ResetTransform();
-            frame++;
         }
 
         public void savePanelPicture(String pictureName)
@@ -349,8 +353,10 @@ namespace TASysTest
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
 
             DrawTemplate(graphics, bitmap.Width, bitmap.Height);
+            graphics.Dispose();
 
             bitmap.Save(pictureName + ".png", System.Drawing.Imaging.ImageFormat.Png);
+            bitmap.Dispose();
         }
 
         public void createGif(String name)
