@@ -87,7 +87,7 @@ namespace TASysTest
 
 					mlModel = cvResult.OrderByDescending(fold => fold.Metrics.RSquared).Select(fold => fold.Model).ToArray()[0];
 
-					mlContext.Model.Save(mlModel, originalData.Schema, "Models/Regression/OnlineGradient/Median/Model.zip");
+					mlContext.Model.Save(mlModel, transformedData.Schema, "Models/Regression/OnlineGradient/Median/Model.zip");
 				}
 			}
 			else if (statisticType == StatisticType.Minimum)
@@ -123,7 +123,7 @@ namespace TASysTest
 
 					mlModel = cvResult.OrderByDescending(fold => fold.Metrics.RSquared).Select(fold => fold.Model).ToArray()[0];
 
-					mlContext.Model.Save(mlModel, originalData.Schema, "Models/Regression/OnlineGradient/Minimum/Model.zip");
+					mlContext.Model.Save(mlModel, transformedData.Schema, "Models/Regression/OnlineGradient/Minimum/Model.zip");
 				}
 			}
 			else if (statisticType == StatisticType.Maximum)
@@ -159,7 +159,7 @@ namespace TASysTest
 
 					mlModel = cvResult.OrderByDescending(fold => fold.Metrics.RSquared).Select(fold => fold.Model).ToArray()[0];
 
-					mlContext.Model.Save(mlModel, originalData.Schema, "Models/Regression/OnlineGradient/Maximum/Model.zip");
+					mlContext.Model.Save(mlModel, transformedData.Schema, "Models/Regression/OnlineGradient/Maximum/Model.zip");
 				}
 			}
 			else if (statisticType == StatisticType.MaxAndAvg)
@@ -195,7 +195,7 @@ namespace TASysTest
 
 					mlModel = cvResult.OrderByDescending(fold => fold.Metrics.RSquared).Select(fold => fold.Model).ToArray()[0];
 
-					mlContext.Model.Save(mlModel, originalData.Schema, "Models/Regression/OnlineGradient/MaxAndAvg/Model.zip");
+					mlContext.Model.Save(mlModel, transformedData.Schema, "Models/Regression/OnlineGradient/MaxAndAvg/Model.zip");
 				}
 			}
 		}

@@ -67,7 +67,7 @@ namespace TASysTest
                             historySize: 20), numberOfFolds: 5, labelColumnName: "Label");
                         mlModel = cvResults.OrderByDescending(fold => fold.Metrics.RSquared).
                            Select(fold => fold.Model).First();
-                        mlContext.Model.Save(mlModel, data.Schema, "Models/Regression/Poisson/Average/Model.zip");
+                        mlContext.Model.Save(mlModel, transformedData.Schema, "Models/Regression/Poisson/Average/Model.zip");
                     }
                     break;
                 
@@ -116,7 +116,7 @@ namespace TASysTest
                             historySize: 20), numberOfFolds: 5, labelColumnName: "Label");
                         mlModel = cvResults.OrderByDescending(fold => fold.Metrics.RSquared).
                            Select(fold => fold.Model).First();
-                        mlContext.Model.Save(mlModel, data.Schema, "Models/Regression/Poisson/Median/Model.zip");
+                        mlContext.Model.Save(mlModel, transformedData.Schema, "Models/Regression/Poisson/Median/Model.zip");
                     }
                     break;
                 
@@ -165,7 +165,7 @@ namespace TASysTest
                             historySize: 20), numberOfFolds: 5, labelColumnName: "Label");
                         mlModel = cvResults.OrderByDescending(fold => fold.Metrics.RSquared).
                            Select(fold => fold.Model).First();
-                        mlContext.Model.Save(mlModel, data.Schema, "Models/Regression/Poisson/Minimum/Model.zip");
+                        mlContext.Model.Save(mlModel, transformedData.Schema, "Models/Regression/Poisson/Minimum/Model.zip");
                     }
                     break;
                 
@@ -214,7 +214,7 @@ namespace TASysTest
                             historySize: 20), numberOfFolds: 5, labelColumnName: "Label");
                         mlModel = cvResults.OrderByDescending(fold => fold.Metrics.RSquared).
                            Select(fold => fold.Model).First();
-                        mlContext.Model.Save(mlModel, data.Schema, "Models/Regression/Poisson/Maximum/Model.zip");
+                        mlContext.Model.Save(mlModel, transformedData.Schema, "Models/Regression/Poisson/Maximum/Model.zip");
                     }
                     break;
                 
@@ -263,7 +263,7 @@ namespace TASysTest
                             historySize: 20), numberOfFolds: 5, labelColumnName: "Label");
                         mlModel = cvResults.OrderByDescending(fold => fold.Metrics.RSquared).
                            Select(fold => fold.Model).First();
-                        mlContext.Model.Save(mlModel, data.Schema, "Models/Regression/Poisson/MaxAndAvg/Model.zip");
+                        mlContext.Model.Save(mlModel, transformedData.Schema, "Models/Regression/Poisson/MaxAndAvg/Model.zip");
                     }
                     break;
                 

@@ -50,7 +50,7 @@ namespace TASysTest
 
                         mlModel = crossValidationResult.OrderByDescending(fold => fold.Metrics.RSquared).Select(fold => fold.Model).ToArray()[0];
 
-                        mlContext.Model.Save(mlModel, fullDataSplit.Schema, "Models/Regression/Sdca/Average/Model.zip");
+                        mlContext.Model.Save(mlModel, concatenatedData.Schema, "Models/Regression/Sdca/Average/Model.zip");
                     }
 
                     break;
@@ -88,7 +88,7 @@ namespace TASysTest
 
                         mlModel = crossValidationResult.OrderByDescending(fold => fold.Metrics.RSquared).Select(fold => fold.Model).ToArray()[0];
 
-                        mlContext.Model.Save(mlModel, fullDataSplit.Schema, "Models/Regression/Sdca/Median/Model.zip");
+                        mlContext.Model.Save(mlModel, concatenatedData.Schema, "Models/Regression/Sdca/Median/Model.zip");
                     }
 
                     break;
@@ -126,7 +126,7 @@ namespace TASysTest
 
                         mlModel = crossValidationResult.OrderByDescending(fold => fold.Metrics.RSquared).Select(fold => fold.Model).ToArray()[0];
 
-                        mlContext.Model.Save(mlModel, fullDataSplit.Schema, "Models/Regression/Sdca/Minimum/Model.zip");
+                        mlContext.Model.Save(mlModel, concatenatedData.Schema, "Models/Regression/Sdca/Minimum/Model.zip");
                     }
 
                     break;
@@ -164,7 +164,7 @@ namespace TASysTest
 
                         mlModel = crossValidationResult.OrderByDescending(fold => fold.Metrics.RSquared).Select(fold => fold.Model).ToArray()[0];
 
-                        mlContext.Model.Save(mlModel, fullDataSplit.Schema, "Models/Regression/Sdca/Maximum/Model.zip");
+                        mlContext.Model.Save(mlModel, concatenatedData.Schema, "Models/Regression/Sdca/Maximum/Model.zip");
                     }
 
                     break;
@@ -202,7 +202,7 @@ namespace TASysTest
 
                         mlModel = crossValidationResult.OrderByDescending(fold => fold.Metrics.RSquared).Select(fold => fold.Model).ToArray()[0];
 
-                        mlContext.Model.Save(mlModel, fullDataSplit.Schema, "Models/Regression/Sdca/MaxAndAvg/Model.zip");
+                        mlContext.Model.Save(mlModel, concatenatedData.Schema, "Models/Regression/Sdca/MaxAndAvg/Model.zip");
                     }
 
                     break;

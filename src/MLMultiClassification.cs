@@ -78,7 +78,7 @@ namespace TASysTest {
                             mlContext.MulticlassClassification.Trainers.LbfgsMaximumEntropy(),
                             5, "Label");
 
-                        mlModel = cvResults.OrderByDescending(fold => fold.Metrics.TopKAccuracy).Select(fold => fold.Model).ToArray()[0];
+                        mlModel = cvResults.OrderByDescending(fold => fold.Metrics.MicroAccuracy).Select(fold => fold.Model).ToArray()[0];
 
                         mlContext.Model.Save(mlModel, textLoader.Schema, "Models/Classification/Average/Model.zip");
                     }
@@ -116,7 +116,7 @@ namespace TASysTest {
                             mlContext.MulticlassClassification.Trainers.LbfgsMaximumEntropy(),
                             5, "Label");
 
-                        mlModel = cvResults.OrderByDescending(fold => fold.Metrics.TopKAccuracy).Select(fold => fold.Model).ToArray()[0];
+                        mlModel = cvResults.OrderByDescending(fold => fold.Metrics.MicroAccuracy).Select(fold => fold.Model).ToArray()[0];
                         mlContext.Model.Save(mlModel, textLoader.Schema, "Models/Classification/Median/Model.zip");
                     }
                     break;
@@ -153,7 +153,7 @@ namespace TASysTest {
                             mlContext.MulticlassClassification.Trainers.LbfgsMaximumEntropy(),
                             5, "Label");
 
-                        mlModel = cvResults.OrderByDescending(fold => fold.Metrics.TopKAccuracy).Select(fold => fold.Model).ToArray()[0];
+                        mlModel = cvResults.OrderByDescending(fold => fold.Metrics.MicroAccuracy).Select(fold => fold.Model).ToArray()[0];
                         mlContext.Model.Save(mlModel, textLoader.Schema, "Models/Classification/Minimum/Model.zip");
                     }
                     break;
@@ -190,7 +190,7 @@ namespace TASysTest {
                             mlContext.MulticlassClassification.Trainers.LbfgsMaximumEntropy(),
                             5, "Label");
 
-                        mlModel = cvResults.OrderByDescending(fold => fold.Metrics.TopKAccuracy).Select(fold => fold.Model).ToArray()[0];
+                        mlModel = cvResults.OrderByDescending(fold => fold.Metrics.MicroAccuracy).Select(fold => fold.Model).ToArray()[0];
                         mlContext.Model.Save(mlModel, textLoader.Schema, "Models/Classification/Maximum/Model.zip");
                     }
                     break;
@@ -227,7 +227,7 @@ namespace TASysTest {
                             mlContext.MulticlassClassification.Trainers.LbfgsMaximumEntropy(),
                             5, "Label");
 
-                        mlModel = cvResults.OrderByDescending(fold => fold.Metrics.TopKAccuracy).Select(fold => fold.Model).ToArray()[0];
+                        mlModel = cvResults.OrderByDescending(fold => fold.Metrics.MicroAccuracy).Select(fold => fold.Model).ToArray()[0];
                         mlContext.Model.Save(mlModel, textLoader.Schema, "Models/Classification/MaxAndAvg/Model.zip");
                     }
                     break;
