@@ -414,7 +414,7 @@ namespace TASysTest
                           newSingleAssignments.Add(sa);
                       }
                       else {
-                        string[] assignments = sa.Split(',');   // Some lines are multipe assigmnents
+                        string[] assignments = Regex.Split(sa, @",(?=(?:[^()]|\((?<o>)|\)(?<-o>))*$)");   // Some lines are multipe assigmnents; split at the commas outside parentheses
                         foreach (string a in assignments){
                           newSingleAssignments.Add(a);
                         }

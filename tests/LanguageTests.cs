@@ -33,7 +33,7 @@ void add(int &amp;r, int v) { r = r + v; v = 0; }</declaration>
 <location id=""id0"" x=""0"" y=""0""/><location id=""id1"" x=""9"" y=""0""/><init ref=""id0""/>
 <transition><source ref=""id0""/><target ref=""id1""/>
 <label kind=""guard"">sum(N) == 40 &amp;&amp; n &gt; k &amp;&amp; b</label>
-<label kind=""assignment"">a[0] = p.v + 9, s.f = a[0] * 2 + lim, n = n + k + free</label></transition>
+<label kind=""assignment"">a[0] = p.v + 9, s.f = a[0] * 2 + lim, n = n + k + free, add(y, sum(1))</label></transition>
 <transition><source ref=""id1""/><target ref=""id0""/>
 <label kind=""assignment"">Execute(/* Obj.m(1, interpret(x + loc)) */)</label></transition>
 </template>
@@ -80,6 +80,7 @@ system P1;</system></nta>";
             Assert.Equal(14, ((Array)g.Find("a")).array[0].value);
             Assert.Equal(32, g.structures.First().variables["f"].Value);
             Assert.Equal(5, Global("x")); // n is x by reference, k is 3
+            Assert.Equal(47, Global("y")); // add(y, sum(1)) stays one assignment: 7 + 40
             Assert.Equal(1, edge.guard.Evaluate()); // 14 loops down to 4, so 40
         }
 
