@@ -700,9 +700,10 @@ namespace TASysTest
                     list.type = ExpressionType.MathExpr;
                 }
                 else if (context.children[0].GetText().Equals("!"))
+                {
                     list.trees.AddLast(new ExpressionTree() { type = ExpressionType.BoolExpr, primitiveElement = "!", name = "!", visited = true });
-
-                list.type = ExpressionType.BoolExpr;
+                    list.type = ExpressionType.BoolExpr;
+                }
             }
             else if (context.children.Count == 3)
             {

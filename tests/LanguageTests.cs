@@ -95,6 +95,7 @@ system P1;</system></nta>";
             Assert.Equal(new[] { 1, 0, 1, 0, 0, 1, 0, 1 },
                 new[] { "x <= 2", "x >= 3", "x == 2", "x != 2", "x < 2", "x > 1", "!b", "!(x > 5)" }.Select(Ev));
             Assert.Equal(new[] { 2, 3, 3, 2, 4 }, new[] { "x++", "x--", "++x", "--x", "y = x * 2" }.Select(Ev));
+            Assert.All(new[] { "x++", "x--", "++x", "--x" }, e => { TASystem.CheckSyntax(e); Assert.IsType<MathExpr>(Lists.edgeOrNodeExpression); });
             Assert.Equal(new[] { 2, 4 }, new[] { "x", "y" }.Select(Global));
 
             Ev("a[1] = 3");
