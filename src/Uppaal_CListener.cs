@@ -445,7 +445,7 @@ namespace TASysTest
                         }
                         catch (Exception e)
                         {
-                            e.ToString();
+                            throw new NotSupportedException("the initializer of " + name + " is not supported; only literals are", e);
                         }
                     }
                     if (objTree == null)

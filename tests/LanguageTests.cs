@@ -40,10 +40,10 @@ void add(int &amp;r, int v) { r = r + v; v = 0; }</declaration>
 <system>P1 = T(x, 3);
 system P1;</system></nta>";
 
-        private static TARuntime Load()
+        private static TARuntime Load(string model = Model)
         {
             var path = Path.Combine(Path.GetTempPath(), "LanguageTests.xml");
-            File.WriteAllText(path, Model);
+            File.WriteAllText(path, model);
             return new TARuntime(Program.Load(path));
         }
 
@@ -82,6 +82,9 @@ system P1;</system></nta>";
             Assert.Equal(5, Global("x")); // n is x by reference, k is 3
             Assert.Equal(47, Global("y")); // add(y, sum(1)) stays one assignment: 7 + 40
             Assert.Equal(1, edge.guard.Evaluate()); // 14 loops down to 4, so 40
+
+            // an initializer the interpreter cannot read stops the load instead of giving 0
+            Assert.Throws<NotSupportedException>(() => Load(Model.Replace("int y = 7;", "int y = N + 1;")));
         }
 
         [Fact]
