@@ -999,7 +999,7 @@ namespace TASysTest
         {
             if (initializer2 == null)
             {
-                int j = 0;
+                int j = 0, k = 0;
                 for (int i = 0; i < initializer.Count; i++)
                 {
                     if (currentStructure.types.ElementAt(j) == 2)
@@ -1007,9 +1007,9 @@ namespace TASysTest
                         while (currentStructure.types.ElementAt(j) == 2)
                             j++;
                     }
-                    if (currentStructure.types.ElementAt(j) == 0 && currentStructure.variables.ContainsKey(currentStructure.variables.ElementAt(i).Key))
+                    if (currentStructure.types.ElementAt(j) == 0 && currentStructure.variables.ContainsKey(currentStructure.variables.ElementAt(k).Key))
                     {
-                        var key = currentStructure.variables.ElementAt(i).Key;
+                        var key = currentStructure.variables.ElementAt(k++).Key;
                         var v = new Variable(VariableType.Integer);
                         v.Value = initializer.ElementAt(i).Evaluate();
                         currentStructure.variables[key] = v;
