@@ -1037,6 +1037,7 @@ namespace TASysTest
                     if (!a.value.HasValue)
                     {
                         array = a;
+                        array.value = 0; // marks the array as initialized, so the next list goes to the next array
                         break;
                     }
                 }

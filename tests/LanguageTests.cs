@@ -22,6 +22,8 @@ struct { int f; int g; } s;
 typedef struct { int v; int w; } Pair;
 typedef struct { int[0,5] lo; int hi; } Mixed;
 Mixed q = { 1, 2 };
+typedef struct { int d[2]; int e[2]; } Rows;
+Rows r = { { 1, 2 }, { 3, 4 } };
 Pair p = { 5, 6 };
 int sum(int n) {
     int i;
@@ -69,11 +71,12 @@ system P1;</system></nta>";
             Assert.Equal(new int?[] { 4, null }, g.boundedInteger.Select(i => i.value));
             Assert.Equal(10, g.boundedInteger.First().upperBound);
             Assert.Equal(3, ((Array)g.Find("a")).array.Length);
-            Assert.Equal(new[] { "Pair", "Mixed" }, g.types.Select(d => d.name));
-            Assert.Equal(new[] { "s", "q", "p" }, g.structures.Select(s => s.name));
+            Assert.Equal(new[] { "Pair", "Mixed", "Rows" }, g.types.Select(d => d.name));
+            Assert.Equal(new[] { "s", "q", "r", "p" }, g.structures.Select(s => s.name));
             Assert.Equal(6, g.structures.Last().variables["w"].Value);
             Assert.Equal(new int?[] { 1 }, ((Structure)g.Find("q")).boundedInteger.Select(i => i.value));
             Assert.Equal(2, ((Structure)g.Find("q")).variables["hi"].Value); // a bounded field before a plain one
+            Assert.Equal(new int?[] { 1, 2, 3, 4 }, ((Structure)g.Find("r")).arrays.SelectMany(a => a.array.Select(e => e.value)));
             Assert.Equal(new[] { 1 }, t.declaration.variables.Values.Select(v => v.Value));
 
             var edge = t.Edges[0];
