@@ -342,9 +342,11 @@ namespace TASysTest
 
         public override int Evaluate()
         {
-            foreach (var v in BodyVars.Values)
-                v.SetInitValue();
-            scopes.Add(n => Find(n, BodyVars, boundedInteger, arrays));
+            // each run has its own locals, so a recursive call leaves its caller's alone
+            var vars = BodyVars.ToDictionary(v => v.Key, v => new Variable(v.Value.Type) { Value = v.Value.InitValue });
+            var bounded = boundedInteger.Select(b => new BoundedInteger { name = b.name, lowerBound = b.lowerBound, upperBound = b.upperBound, value = b.value }).ToList();
+            var copies = arrays.Select(a => a.Copy()).ToList();
+            scopes.Add(n => Find(n, vars, bounded, copies));
             var result = 0;
             foreach (var e in Expressions)
             {

@@ -32,7 +32,15 @@ int sum(int n) {
     while (t &gt;= 5) { t = t - 5; }
     if (t == 4) { return 40; } else { return t; }
 }
-void add(int &amp;r, int v) { r = r + v; v = 0; }</declaration>
+void add(int &amp;r, int v) { r = r + v; v = 0; }
+int cubes(int n) {
+    int k;
+    int[0,9] m;
+    int c[1];
+    k = n; m = n; c[0] = n;
+    if (n &gt; 0) { k = cubes(n - 1) + k * m * c[0]; }
+    return k;
+}</declaration>
 <template><name>T</name><parameter>int &amp;n, int k</parameter><declaration>int loc = 1;</declaration>
 <location id=""id0"" x=""0"" y=""0""/><location id=""id1"" x=""9"" y=""0""/><init ref=""id0""/>
 <transition><source ref=""id0""/><target ref=""id1""/>
@@ -112,6 +120,7 @@ system P1;</system></nta>";
             Assert.Equal(3, Ev("sum(1) + sum(N)")); // two calls in one expression
             Ev("add(x, y)"); // r by reference, v by value
             Ev("add(x, sum(N))"); // a call as an argument
+            Assert.Equal(36, Ev("cubes(3)")); // each call keeps its own locals: 1 + 8 + 27
             Assert.Equal(new[] { 9, 4 }, new[] { "x", "y" }.Select(Global));
 
             Assert.Throws<KeyNotFoundException>(() => Ev("nobody + 1"));
