@@ -853,7 +853,7 @@ namespace TASysTest
                         value = context.children[i].GetChild(2).GetText();
                         if (function.arrays == null)
                             function.arrays = new System.Collections.Generic.Dictionary<string, ArrayDeclaration>();
-                        function.arrays.Add(value, new ArrayDeclaration() { name = value, lengths = new int[(context.children[i].ChildCount - 2) / 2] });
+                        function.arrays.Add(value, new ArrayDeclaration() { name = value, lengths = new int[context.children[i].ChildCount - 3] });
                         function.type[i / 2] = 2;
                         for (int j = 3; j < context.children[i].ChildCount; j++)
                         {
