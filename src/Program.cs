@@ -18,7 +18,17 @@ namespace TASysTest
                     return;
                 path = ofd.FileName;
             }
-            Application.Run(new RunForm(Load(path)));
+            TASystem system;
+            try
+            {
+                system = Load(path);
+            }
+            catch (NotSupportedException ex)
+            {
+                MessageBox.Show(ex.Message, @"TASysTest");
+                return;
+            }
+            Application.Run(new RunForm(system));
         }
 
         /// <summary>
