@@ -560,7 +560,7 @@ namespace TASysTest
         private void Countdown_Tick(object sender, EventArgs e)
         {
             minToCloseCon.Value = minToCloseCon.Value > 0 ? minToCloseCon.Value -= 1 : 0;
-            if (countdown.Interval <= 0)
+            if (minToCloseCon.Value <= 0)
                 countdown.Enabled = false;
         }
 
