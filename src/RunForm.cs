@@ -373,6 +373,7 @@ namespace TASysTest
             }
             finally
             {
+                _runTest = false;
                 if (saveGif)
                 {
                     terminate = true;
