@@ -34,6 +34,11 @@ namespace TASysTest
         public int lowerBound;
         public int upperBound;
         public int? value;
+
+        public BoundedInteger Copy()
+        {
+            return new BoundedInteger { name = name, lowerBound = lowerBound, upperBound = upperBound, value = value };
+        }
     }
 
     /// <summary>
@@ -83,7 +88,7 @@ namespace TASysTest
                 name = name,
                 types = types,
                 variables = variables.ToDictionary(v => v.Key, v => new Variable(v.Value.Type) { Value = v.Value.Value, InitValue = v.Value.InitValue }),
-                boundedInteger = new LinkedList<BoundedInteger>(boundedInteger.Select(b => new BoundedInteger { name = b.name, lowerBound = b.lowerBound, upperBound = b.upperBound, value = b.value })),
+                boundedInteger = new LinkedList<BoundedInteger>(boundedInteger.Select(b => b.Copy())),
                 arrays = new LinkedList<Array>(arrays.Select(a => a.Copy()))
             };
         }

@@ -344,7 +344,7 @@ namespace TASysTest
         {
             // each run has its own locals, so a recursive call leaves its caller's alone
             var vars = BodyVars.ToDictionary(v => v.Key, v => new Variable(v.Value.Type) { Value = v.Value.InitValue });
-            var bounded = boundedInteger.Select(b => new BoundedInteger { name = b.name, lowerBound = b.lowerBound, upperBound = b.upperBound, value = b.value }).ToList();
+            var bounded = boundedInteger.Select(b => b.Copy()).ToList();
             var copies = arrays.Select(a => a.Copy()).ToList();
             scopes.Add(n => Find(n, vars, bounded, copies));
             var result = 0;
