@@ -1,4 +1,3 @@
-using System;
 namespace TASysTest
 {
   public enum VariableType { Integer, Boolean, Channel, Clock }
