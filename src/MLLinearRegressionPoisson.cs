@@ -1,13 +1,10 @@
 using System;
 using Microsoft.ML;
-using Microsoft.ML.Transforms;
 using Microsoft.ML.Data;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Linq;
 using static Microsoft.ML.TransformExtensionsCatalog;
 using static Microsoft.ML.LearningPipelineExtensions;
-using static Microsoft.ML.RegressionCatalog;
 using static Microsoft.ML.StandardTrainersCatalog;
 
 namespace TASysTest

@@ -1,9 +1,7 @@
 using Microsoft.ML;
-using Microsoft.ML.Trainers;
 using System;
 using System.IO;
 using System.Linq;
-using static Microsoft.ML.DataOperationsCatalog;
 
 namespace TASysTest
 {

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 using System.Threading;
-using System.Xml.Serialization;
 using static TASysTest.TARuntime;
 
 

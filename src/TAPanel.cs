@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using AnimatedGif;
-using System.IO;
 using System.Drawing.Text;
 namespace TASysTest
 {

@@ -9,7 +9,6 @@ using TASysTest.Adaptation;
 using TASysTest.Properties;
 using Convert = System.Convert;
 using TASysTest.LearningModule;
-using Microsoft.ML;
 using System.Diagnostics;
 
 namespace TASysTest
