@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text.RegularExpressions;
-using System.Windows.Forms;
 using System.Xml;
 
 namespace TASysTest
@@ -489,7 +487,7 @@ namespace TASysTest
       Match relMatch = relRegex.Match(comments);
 
       if (relMatch.Success) {
-        return int.Parse(numRegex.Match(relMatch.Value).Value); ;
+        return int.Parse(numRegex.Match(relMatch.Value).Value);
       }
       else
         return 0;
@@ -498,17 +496,17 @@ namespace TASysTest
     public static void CheckSyntax(string input)
     {
       Antlr4.Runtime.AntlrInputStream stream = new Antlr4.Runtime.AntlrInputStream(input);
-      uppaal_CLexer lexer = new uppaal_CLexer((Antlr4.Runtime.ICharStream)stream);
-      Antlr4.Runtime.CommonTokenStream tokenstream = new Antlr4.Runtime.CommonTokenStream((Antlr4.Runtime.ITokenSource)lexer);
-      uppaal_CParser parser = new uppaal_CParser((Antlr4.Runtime.ITokenStream)tokenstream);
-      Antlr4.Runtime.Tree.IParseTree tree = (Antlr4.Runtime.Tree.IParseTree)parser.root();
-      Uppaal_CListener list = new Uppaal_CListener();
-      list.objTree = new ObjectTree();
-      Antlr4.Runtime.Tree.ParseTreeWalker.Default.Walk((Antlr4.Runtime.Tree.IParseTreeListener)list, tree);
-      if (list.objTree.obj == null && list.tree != null)
-        list.AddExpressionToObject(list.BuildExpressionFromTree(list.tree));
+      uppaal_CLexer lexer = new uppaal_CLexer(stream);
+      Antlr4.Runtime.CommonTokenStream tokenstream = new Antlr4.Runtime.CommonTokenStream(lexer);
+      uppaal_CParser parser = new uppaal_CParser(tokenstream);
+      Antlr4.Runtime.Tree.IParseTree tree = parser.root();
+      Uppaal_CListener listener = new Uppaal_CListener();
+      listener.objTree = new ObjectTree();
+      Antlr4.Runtime.Tree.ParseTreeWalker.Default.Walk(listener, tree);
+      if (listener.objTree.obj == null && listener.tree != null)
+        listener.AddExpressionToObject(listener.BuildExpressionFromTree(listener.tree));
 
-      Lists.edgeOrNodeExpression = (Expression)list.objTree.obj;
+      Lists.edgeOrNodeExpression = (Expression)listener.objTree.obj;
     }
   }
 
