@@ -11,25 +11,25 @@ namespace TASysTest
     {
         Declaration declaration;
 
-        System.Collections.Generic.LinkedList<object> list;
+        LinkedList<object> list;
 
         public ExpressionTree tree = null;
 
         public ObjectTree objTree;
 
-        System.Collections.Generic.Dictionary<string, VariableType> functionArgsDeclaration;
+        Dictionary<string, VariableType> functionArgsDeclaration;
 
-        System.Collections.Generic.LinkedList<Expression> functionCallArgs;
+        LinkedList<Expression> functionCallArgs;
 
-        System.Collections.Generic.List<int> arrayDecl;
+        List<int> arrayDecl;
 
         private Structure currentStructure;
 
-        private System.Collections.Generic.LinkedList<Expression> initializer = null;
-        private System.Collections.Generic.LinkedList<Expression> initializer2 = null;
+        private LinkedList<Expression> initializer = null;
+        private LinkedList<Expression> initializer2 = null;
 
-        private System.Collections.Generic.Stack<ExpressionTree> stack = new System.Collections.Generic.Stack<ExpressionTree>();
-        private System.Collections.Generic.Stack<ObjectTree> oStack = new System.Collections.Generic.Stack<ObjectTree>();
+        private Stack<ExpressionTree> stack = new Stack<ExpressionTree>();
+        private Stack<ObjectTree> oStack = new Stack<ObjectTree>();
 
         private string[] supportedTypes = new string[] { "bool", "chan", "int", "clock" };
 
@@ -37,7 +37,7 @@ namespace TASysTest
         {
             declaration = new Declaration();
             Lists.declaration = declaration;
-            list = new System.Collections.Generic.LinkedList<object>();
+            list = new LinkedList<object>();
         }
 
 
@@ -121,144 +121,120 @@ namespace TASysTest
         {
             if (tree.type == ExpressionType.Assign)
             {
-                if (tree.trees.Count > 0 && tree.trees.ElementAt<ExpressionTree>(0).type == ExpressionType.StructVal)
+                if (tree.trees.Count > 0 && tree.trees.ElementAt(0).type == ExpressionType.StructVal)
                 {
                     StructAssign structAssign = new StructAssign()
                     {
-                        nameOfStruct = tree.trees.ElementAt<ExpressionTree>(0).name,
-                        nameOfVar = tree.trees.ElementAt<ExpressionTree>(0).primitiveElement,
+                        nameOfStruct = tree.trees.ElementAt(0).name,
+                        nameOfVar = tree.trees.ElementAt(0).primitiveElement,
                     };
                     structAssign.Type = ExpressionType.StructAssign;
-                    structAssign.Expr = BuildExpressionFromTree(tree.trees.ElementAt<ExpressionTree>(1));
+                    structAssign.Expr = BuildExpressionFromTree(tree.trees.ElementAt(1));
                     return structAssign;
                 }
-                else if (tree.trees.Count > 0 && tree.trees.First<ExpressionTree>().trees.Count > 0 && tree.trees.First<ExpressionTree>().trees.Last<ExpressionTree>().type == ExpressionType.StructArrayVal)
+                else if (tree.trees.Count > 0 && tree.trees.First().trees.Count > 0 && tree.trees.First().trees.Last().type == ExpressionType.StructArrayVal)
                 {
-                    var structName = tree.trees.First<ExpressionTree>().trees.Last<ExpressionTree>().name;
-                    var varName = tree.trees.First<ExpressionTree>().trees.Last<ExpressionTree>().primitiveElement;
-                    var structArr = new StructArrayAssign()
+                    var structName = tree.trees.First().trees.Last().name;
+                    var varName = tree.trees.First().trees.Last().primitiveElement;
+                    return new StructArrayAssign()
                     {
                         nameOfArray = varName,
                         nameOfStruct = structName,
-                        index = BuildExpressionFromTree(tree.trees.First<ExpressionTree>().trees.ElementAt(1)),
+                        index = BuildExpressionFromTree(tree.trees.First().trees.ElementAt(1)),
                         Expr = BuildExpressionFromTree(tree.trees.ElementAt(1)),
                         Type = ExpressionType.StructArrayAssign
 
                     };
-                    return structArr;
                 }
-                else if (tree.trees.Count > 0 && tree.trees.First<ExpressionTree>().trees.Count > 0 && tree.trees.First<ExpressionTree>().trees.ElementAt(2).type == ExpressionType.ArrayVal)
+                else if (tree.trees.Count > 0 && tree.trees.First().trees.Count > 0 && tree.trees.First().trees.ElementAt(2).type == ExpressionType.ArrayVal)
                 {
-                    var varName = tree.trees.First<ExpressionTree>().trees.First<ExpressionTree>().primitiveElement;
-                    var arrAssign = new ArrayAssign(varName, BuildExpressionFromTree(tree.trees.First<ExpressionTree>().trees.ElementAt(1)), BuildExpressionFromTree(tree.trees.ElementAt(1)))
+                    var varName = tree.trees.First().trees.First().primitiveElement;
+                    return new ArrayAssign(varName, BuildExpressionFromTree(tree.trees.First().trees.ElementAt(1)), BuildExpressionFromTree(tree.trees.ElementAt(1)))
                     {
                         Type = ExpressionType.ArrayAssign
                     };
-                    return arrAssign;
                 }
                 else if (tree.primitiveElement == null)
                 {
-                    var varName = tree.trees.First<ExpressionTree>().primitiveElement;
-                    var assign = new Assign(varName, BuildExpressionFromTree(tree.trees.ElementAt(1))) { Type = ExpressionType.Assign };
-                    return assign;
+                    var varName = tree.trees.First().primitiveElement;
+                    return new Assign(varName, BuildExpressionFromTree(tree.trees.ElementAt(1))) { Type = ExpressionType.Assign };
                 }
                 else
                 {
                     var varName = tree.primitiveElement;
-                    var x = new Val(variable: false, name: varName) { Type = ExpressionType.Name, Declaration = declaration };
-                    return x;
+                    return new Val(variable: false, name: varName) { Type = ExpressionType.Name, Declaration = declaration };
                 }
             }
             else if (tree.type == ExpressionType.ArrayVal)
             {
-                var varName = tree.trees.First<ExpressionTree>().primitiveElement;
-                var val = new ArrayVal(varName, BuildExpressionFromTree(tree.trees.ElementAt(1)))
+                var varName = tree.trees.First().primitiveElement;
+                return new ArrayVal(varName, BuildExpressionFromTree(tree.trees.ElementAt(1)))
                 {
                     Type = ExpressionType.ArrayVal,
                     Declaration = declaration
                 };
-                return val;
             }
             else if (tree.type == ExpressionType.BoolVal)
             {
-                var val = new Val(variable: true, value: Convert.ToInt32(bool.Parse(tree.primitiveElement))) { Type = ExpressionType.Val, Declaration = declaration };
-                return val;
+                return new Val(variable: true, value: Convert.ToInt32(bool.Parse(tree.primitiveElement))) { Type = ExpressionType.Val, Declaration = declaration };
             }
             else if (tree.type == ExpressionType.BoolExpr)
             {
                 if (tree.primitiveElement != null)
                 {
-                    var x = new Val(variable: false, name: tree.primitiveElement) { Type = ExpressionType.Name, Declaration = declaration };
-                    return x;
+                    return new Val(variable: false, name: tree.primitiveElement) { Type = ExpressionType.Name, Declaration = declaration };
                 }
                 else if (tree.trees.Count == 2)
                 {
-                    var x = new BoolExpr(BuildExpressionFromTree(tree.trees.First<ExpressionTree>()), null, tree.trees.ElementAt(1).primitiveElement) { Type = ExpressionType.BoolExpr };
-                    return x;
+                    return new BoolExpr(BuildExpressionFromTree(tree.trees.First()), null, tree.trees.ElementAt(1).primitiveElement) { Type = ExpressionType.BoolExpr };
                 }
                 else
                 {
-                    var x = new BoolExpr(BuildExpressionFromTree(tree.trees.First<ExpressionTree>()), BuildExpressionFromTree(tree.trees.ElementAt(1)), tree.trees.ElementAt(2).primitiveElement) { Type = ExpressionType.BoolExpr };
-                    return x;
+                    return new BoolExpr(BuildExpressionFromTree(tree.trees.First()), BuildExpressionFromTree(tree.trees.ElementAt(1)), tree.trees.ElementAt(2).primitiveElement) { Type = ExpressionType.BoolExpr };
                 }
             }
             else if (tree.type == ExpressionType.Val) //Constant like "5"
             {
-                var val = new Val(variable: true, value: int.Parse(tree.primitiveElement)) { Type = ExpressionType.Val, Declaration = declaration };
-                return val;
+                return new Val(variable: true, value: int.Parse(tree.primitiveElement)) { Type = ExpressionType.Val, Declaration = declaration };
             }
             else if (tree.type == ExpressionType.Name)
             {
-                var val = new Val(variable: false, name: tree.primitiveElement) { Type = ExpressionType.Name, Declaration = declaration };
-                return val;
+                return new Val(variable: false, name: tree.primitiveElement) { Type = ExpressionType.Name, Declaration = declaration };
             }
             else if (tree.type == ExpressionType.MathExpr)
             {
                 if (tree.primitiveElement != null)
                 {
-                    var x = new Val(variable: false, name: tree.primitiveElement) { Type = ExpressionType.Name, Declaration = declaration };
-                    return x;
+                    return new Val(variable: false, name: tree.primitiveElement) { Type = ExpressionType.Name, Declaration = declaration };
                 }
                 else if (tree.trees.Count == 2)
                 {
-                    var x = new MathExpr(BuildExpressionFromTree(tree.trees.First<ExpressionTree>()), null, tree.trees.ElementAt(1).primitiveElement) { Type = ExpressionType.MathExpr };
-                    return x;
+                    return new MathExpr(BuildExpressionFromTree(tree.trees.First()), null, tree.trees.ElementAt(1).primitiveElement) { Type = ExpressionType.MathExpr };
                 }
                 else
                 {
-                    var x = new MathExpr(BuildExpressionFromTree(tree.trees.First<ExpressionTree>()), BuildExpressionFromTree(tree.trees.ElementAt(1)), tree.trees.ElementAt(2).primitiveElement);
+                    var x = new MathExpr(BuildExpressionFromTree(tree.trees.First()), BuildExpressionFromTree(tree.trees.ElementAt(1)), tree.trees.ElementAt(2).primitiveElement);
                     x.Type = ExpressionType.MathExpr;
                     return x;
                 }
             }
             else if (tree.type == ExpressionType.FunctionCall)
             {
-                var vars = new System.Collections.Generic.List<Variable>();
-                for (int i = 1; i < tree.trees.Count; i++)
-                {
-                    if (tree.trees.ElementAt(i).type == ExpressionType.Val)
-                    {
-                        var v = new Variable(tree.trees.ElementAt(i).ValType);
-                        v.Value = int.Parse(tree.trees.ElementAt(i).primitiveElement);
-                        vars.Add(v);
-                    }
-                }
                 Expression functionCall;
                 if (functionCallArgs != null)
-                    functionCall = new FunctionCall(tree.trees.First<ExpressionTree>().primitiveElement, tree.trees.Skip(1).Select(BuildExpressionFromTree).ToArray());
-                else functionCall = new FunctionCall(tree.trees.First<ExpressionTree>().primitiveElement, null);
+                    functionCall = new FunctionCall(tree.trees.First().primitiveElement, tree.trees.Skip(1).Select(BuildExpressionFromTree).ToArray());
+                else functionCall = new FunctionCall(tree.trees.First().primitiveElement, null);
                 functionCall.Type = ExpressionType.FunctionCall;
                 return functionCall;
             }
             else if (tree.type == ExpressionType.StructVal)
             {
-                var structVal = new StructVal()
+                return new StructVal()
                 {
                     nameOfStruct = tree.name,
                     nameOfVar = tree.primitiveElement,
                     Type = ExpressionType.StructVal
                 };
-                return structVal;
             }
             else if (tree.type == ExpressionType.Ternary)
             {
@@ -272,7 +248,7 @@ namespace TASysTest
                 }
                 if (tree.primitiveElement == null)
                 {
-                    return BuildExpressionFromTree(tree.trees.First<ExpressionTree>());
+                    return BuildExpressionFromTree(tree.trees.First());
                 }
                 else
                 {
@@ -286,7 +262,7 @@ namespace TASysTest
 
         public void EnterArguments([NotNull] uppaal_CParser.ArgumentsContext context)
         {
-            functionCallArgs = new System.Collections.Generic.LinkedList<Expression>();
+            functionCallArgs = new LinkedList<Expression>();
         }
         public void EnterArrayDecl([NotNull] uppaal_CParser.ArrayDeclContext context)
         {
@@ -494,7 +470,7 @@ namespace TASysTest
                     return;
                 }
                 var topNode = ReturnRelevantNonVisitedNode(tree);
-                var expNode = new ExpressionTree() { type = ExpressionType.Null, name = "exp" + String.Concat(topNode.trees.Count + 1) };
+                var expNode = new ExpressionTree() { type = ExpressionType.Null, name = "exp" + (topNode.trees.Count + 1) };
                 topNode.trees.AddLast(expNode);
                 stack.Push(expNode);
             }
@@ -531,7 +507,7 @@ namespace TASysTest
         }
         public void EnterParameters([NotNull] uppaal_CParser.ParametersContext context)
         {
-            arrayDecl = new System.Collections.Generic.List<int>();
+            arrayDecl = new List<int>();
         }
         public void EnterReturnStatement([NotNull] uppaal_CParser.ReturnStatementContext context)
         {
@@ -567,15 +543,15 @@ namespace TASysTest
         }
         public void ExitArguments([NotNull] uppaal_CParser.ArgumentsContext context)
         {
-            var list = ReturnRelevantNonVisitedNode(tree);
+            var node = ReturnRelevantNonVisitedNode(tree);
             int i = 0;
-            foreach (var tre in list.trees)
+            foreach (var subtree in node.trees)
             {
                 if (i == 0)
                     i++;
-                else functionCallArgs.AddLast(BuildExpressionFromTree(tre));
+                else functionCallArgs.AddLast(BuildExpressionFromTree(subtree));
             }
-            if (functionCallArgs.Count == 0) list.visited = true;
+            if (functionCallArgs.Count == 0) node.visited = true;
         }
         public void ExitArrayDecl([NotNull] uppaal_CParser.ArrayDeclContext context)
         {
@@ -651,30 +627,30 @@ namespace TASysTest
                 return;
             }
             if (context.children == null) return;
-            var list = ReturnRelevantNonVisitedNode(tree);
-            list.visited = true;
+            var node = ReturnRelevantNonVisitedNode(tree);
+            node.visited = true;
             if (context.children.Count == 1)
             {
-                list.primitiveElement = context.children[0].GetText();
-                if (list.primitiveElement.Equals("true"))
+                node.primitiveElement = context.children[0].GetText();
+                if (node.primitiveElement.Equals("true"))
                 {
-                    list.type = ExpressionType.BoolVal;
-                    list.name = "true";
+                    node.type = ExpressionType.BoolVal;
+                    node.name = "true";
                 }
-                else if (list.primitiveElement.Equals("false"))
+                else if (node.primitiveElement.Equals("false"))
                 {
-                    list.type = ExpressionType.BoolVal;
-                    list.name = "false";
+                    node.type = ExpressionType.BoolVal;
+                    node.name = "false";
                 }
                 else
                 {
-                    if (list.primitiveElement.Equals("deadlock"))
+                    if (node.primitiveElement.Equals("deadlock"))
                     {
                         throw new NotSupportedException("deadlocks are not supportes in Taster yet.");
                     }
-                    if (Int32.TryParse(list.primitiveElement, out int _))
+                    if (Int32.TryParse(node.primitiveElement, out int _))
                     {
-                        list.type = ExpressionType.Val;
+                        node.type = ExpressionType.Val;
                     }
                     else
                     {
@@ -686,50 +662,50 @@ namespace TASysTest
             {
                 if (context.children[0].GetText().Equals("++"))
                 {
-                    list.trees.AddLast(new ExpressionTree() { type = ExpressionType.MathExpr, primitiveElement = "pre++", name = "++", visited = true });
-                    list.type = ExpressionType.MathExpr;
+                    node.trees.AddLast(new ExpressionTree() { type = ExpressionType.MathExpr, primitiveElement = "pre++", name = "++", visited = true });
+                    node.type = ExpressionType.MathExpr;
                 }
                 if (context.children[1].GetText().Equals("++"))
                 {
-                    list.trees.AddLast(new ExpressionTree() { type = ExpressionType.MathExpr, primitiveElement = "++", name = "++", visited = true });
-                    list.type = ExpressionType.MathExpr;
+                    node.trees.AddLast(new ExpressionTree() { type = ExpressionType.MathExpr, primitiveElement = "++", name = "++", visited = true });
+                    node.type = ExpressionType.MathExpr;
                 }
                 else if (context.children[1].GetText().Equals("--") || context.children[0].GetText().Equals("--"))
                 {
-                    list.trees.AddLast(new ExpressionTree() { type = ExpressionType.MathExpr, primitiveElement = context.children[0].GetText().Equals("--") ? "pre--" : "--", name = "--", visited = true });
-                    list.type = ExpressionType.MathExpr;
+                    node.trees.AddLast(new ExpressionTree() { type = ExpressionType.MathExpr, primitiveElement = context.children[0].GetText().Equals("--") ? "pre--" : "--", name = "--", visited = true });
+                    node.type = ExpressionType.MathExpr;
                 }
                 else if (context.children[0].GetText().Equals("!"))
                 {
-                    list.trees.AddLast(new ExpressionTree() { type = ExpressionType.BoolExpr, primitiveElement = "!", name = "!", visited = true });
-                    list.type = ExpressionType.BoolExpr;
+                    node.trees.AddLast(new ExpressionTree() { type = ExpressionType.BoolExpr, primitiveElement = "!", name = "!", visited = true });
+                    node.type = ExpressionType.BoolExpr;
                 }
             }
             else if (context.children.Count == 3)
             {
                 if (Lists.IsInBoolSymbols(context.children[1].GetText()) || Lists.IsInMathSymbols(context.children[1].GetText()))
                 {
-                    list.trees.AddLast(new ExpressionTree() { primitiveElement = context.children[1].GetText(), name = context.children[1].GetText(), visited = true });
+                    node.trees.AddLast(new ExpressionTree() { primitiveElement = context.children[1].GetText(), name = context.children[1].GetText(), visited = true });
                     if (Lists.IsInBoolSymbols(context.children[1].GetText()))
-                        list.type = ExpressionType.BoolExpr;
-                    else list.type = ExpressionType.MathExpr;
+                        node.type = ExpressionType.BoolExpr;
+                    else node.type = ExpressionType.MathExpr;
                 }
                 else if (context.children[1].GetText().Equals("="))
                 {
-                    list.trees.AddLast(new ExpressionTree() { type = ExpressionType.Assign, primitiveElement = context.children[1].GetText(), name = context.children[1].GetText(), visited = true });
-                    list.type = ExpressionType.Assign;
+                    node.trees.AddLast(new ExpressionTree() { type = ExpressionType.Assign, primitiveElement = context.children[1].GetText(), name = context.children[1].GetText(), visited = true });
+                    node.type = ExpressionType.Assign;
                 }
                 else if (context.children[1].GetText().Equals("."))
                 {
-                    list.type = ExpressionType.StructVal;
-                    list.name = context.children[0].GetText();
-                    list.primitiveElement = context.children[2].GetText();
+                    node.type = ExpressionType.StructVal;
+                    node.name = context.children[0].GetText();
+                    node.primitiveElement = context.children[2].GetText();
                 }
                 else if (!context.children[0].GetText().Equals("("))
                 {
                     if (context.children[1].GetText().Equals("("))
                     {
-                        list.type = ExpressionType.FunctionCall;
+                        node.type = ExpressionType.FunctionCall;
                     }
                 }
             }
@@ -737,27 +713,27 @@ namespace TASysTest
             {
                 if (context.children[1].GetText().Equals("["))
                 {
-                    list.trees.AddLast(new ExpressionTree() { type = ExpressionType.ArrayVal, primitiveElement = context.children[1].GetText(), visited = true });
-                    list.type = ExpressionType.ArrayVal;
+                    node.trees.AddLast(new ExpressionTree() { type = ExpressionType.ArrayVal, primitiveElement = context.children[1].GetText(), visited = true });
+                    node.type = ExpressionType.ArrayVal;
                 }
                 else if (context.children[1].GetText().Equals("("))
                 {
-                    list.type = ExpressionType.FunctionCall;
+                    node.type = ExpressionType.FunctionCall;
                 }
             }
             else if (context.children.Count == 5)
             {
-                list.type = ExpressionType.Ternary;
+                node.type = ExpressionType.Ternary;
             }
             else if (context.children.Count == 6)
             {
-                list.trees.AddLast(new ExpressionTree() { type = ExpressionType.StructArrayVal, primitiveElement = context.children[2].GetText(), name = context.children[0].GetText() });
+                node.trees.AddLast(new ExpressionTree() { type = ExpressionType.StructArrayVal, primitiveElement = context.children[2].GetText(), name = context.children[0].GetText() });
             }
             else
             {
                 throw new NotSupportedException("forall, exists and sum expressions are not supported");
             }
-            if (list == tree)
+            if (node == tree)
             {
                 if (currentStructure == null)
                     AddExpressionToObject(BuildExpressionFromTree(tree));
@@ -776,7 +752,7 @@ namespace TASysTest
         {
             var node = ReturnRelevantNonVisitedObjNode(objTree);
             ForLoop forLoop = (ForLoop)node.obj;
-            forLoop.Body = (Body)((ObjectTree)node.next[0]).obj;
+            forLoop.Body = (Body)node.next[0].obj;
             forLoop.Type = ExpressionType.For;
             node.visited = true;
         }
@@ -798,9 +774,9 @@ namespace TASysTest
         {
             var node = ReturnRelevantNonVisitedObjNode(objTree);
             var ifTree = (IfCondition)node.obj;
-            ifTree.IfTrueBody = (Body)((ObjectTree)node.next[0]).obj;
+            ifTree.IfTrueBody = (Body)node.next[0].obj;
             if (node.next.Count == 2)
-                ifTree.ElseBody = (Body)((ObjectTree)node.next[1]).obj;
+                ifTree.ElseBody = (Body)node.next[1].obj;
             node.visited = true;
             ifTree.Type = ExpressionType.If;
         }
@@ -819,8 +795,8 @@ namespace TASysTest
         {
             if (context.children == null)
                 return;
-            functionArgsDeclaration = new System.Collections.Generic.Dictionary<string, VariableType>();
-            var function = declaration.functions.Last<Function>();
+            functionArgsDeclaration = new Dictionary<string, VariableType>();
+            var function = declaration.functions.Last();
             function.type = new int[(context.children.Count + 1) / 2];
             if (context.children == null)
                 return;
@@ -852,7 +828,7 @@ namespace TASysTest
                         type = context.children[i].GetChild(0).GetText();
                         value = context.children[i].GetChild(2).GetText();
                         if (function.arrays == null)
-                            function.arrays = new System.Collections.Generic.Dictionary<string, ArrayDeclaration>();
+                            function.arrays = new Dictionary<string, ArrayDeclaration>();
                         function.arrays.Add(value, new ArrayDeclaration() { name = value, lengths = new int[context.children[i].ChildCount - 3] });
                         function.type[i / 2] = 2;
                         for (int j = 3; j < context.children[i].ChildCount; j++)
@@ -861,7 +837,7 @@ namespace TASysTest
                         }
                         break;
                 }
-                function.Args = new System.Collections.Generic.Dictionary<string, VariableType>(functionArgsDeclaration);
+                function.Args = new Dictionary<string, VariableType>(functionArgsDeclaration);
             }
             arrayDecl = null;
         }
@@ -909,7 +885,7 @@ namespace TASysTest
             var node = ReturnRelevantNonVisitedObjNode(objTree);
             WhileLoop whileLoopTree = (WhileLoop)node.obj;
             if (node.next.Count != 0)
-                whileLoopTree.Body = (Body)((ObjectTree)node.next[0]).obj;
+                whileLoopTree.Body = (Body)node.next[0].obj;
             node.visited = true;
             whileLoopTree.Type = ExpressionType.While;
         }
@@ -993,7 +969,7 @@ namespace TASysTest
         {
             if (initializer == null)
                 initializer = new LinkedList<Expression>();
-            else initializer2 = new System.Collections.Generic.LinkedList<Expression>();
+            else initializer2 = new LinkedList<Expression>();
         }
         public void ExitInitializer([NotNull] uppaal_CParser.InitializerContext context)
         {
