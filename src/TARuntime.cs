@@ -119,7 +119,6 @@ namespace TASysTest
 
             var path = "Data/" + Path.GetFileName(Settings.Default.ModelPath);
 
-            path = path.Substring(0, path.Length - 5 + 5);
             path += ".histogramData";
 
             if (File.Exists(path))
@@ -139,8 +138,7 @@ namespace TASysTest
                         }
                         if (!histogramCache.ContainsKey(splitLine[0]))
                         {
-                            histogramCasheLine temp = new histogramCasheLine(splitAgain[0], data);
-                            histogramCache[splitLine[0]] = temp;
+                            histogramCache[splitLine[0]] = new histogramCasheLine(splitAgain[0], data);
                         }
                         else
                         {
@@ -408,8 +406,7 @@ namespace TASysTest
                         {
                             if (takingEdges[template1].Count > 0)
                             {
-                                List<TemplateAndEdge> templateAndEdges = new List<TemplateAndEdge>();
-                                takingEdges.TryGetValue(template1, out templateAndEdges);
+                                takingEdges.TryGetValue(template1, out var templateAndEdges);
                                 var et = templateAndEdges[r.Next(templateAndEdges.Count)];
                                 if (et.Edge.Sync.EndsWith("?"))
                                     continue;
@@ -1333,7 +1330,7 @@ namespace TASysTest
                         var a = e.assign[i];
                         if (a != null && (a.Type != ExpressionType.Assign || ((Assign)a).NameOfVar == null))
                             continue;
-                        if (a != null) Replace((Assign)a, referencies);
+                        if (a != null) Replace(a, referencies);
                     }
                 }
                 if (e.guard != null) Replace(e.guard, referencies);
