@@ -17,21 +17,21 @@ namespace TASysTest
         private Font TextFont;
         private PointF _TemplateOrigin = new PointF(), _TemplateMax = new PointF();
         private Template _DisplayTemplate;
-        private static Color cNode = System.Drawing.Color.Black;
-        private static Color cEdge = System.Drawing.Color.FromArgb(80, 80, 80);
+        private static Color cNode = Color.Black;
+        private static Color cEdge = Color.FromArgb(80, 80, 80);
         private static Color cInvariant = Color.FromArgb(0, 0, 255);
         private static Color cGuard = Color.FromArgb(180, 0, 180);
         private static Color cAssign = Color.FromArgb(0, 160, 0);
         private static Color cNail = Color.FromArgb(127, cEdge);
-        private static Color cTraceBase = System.Drawing.Color.FromArgb(255, 0, 0);
+        private static Color cTraceBase = Color.FromArgb(255, 0, 0);
         private static List<Color> cEdgeTrace = new List<Color>() {
-            System.Drawing.Color.FromArgb(100, cTraceBase),
-            System.Drawing.Color.FromArgb(150, cTraceBase),
-            System.Drawing.Color.FromArgb(200, cTraceBase),
-            System.Drawing.Color.FromArgb(250, cTraceBase)
+            Color.FromArgb(100, cTraceBase),
+            Color.FromArgb(150, cTraceBase),
+            Color.FromArgb(200, cTraceBase),
+            Color.FromArgb(250, cTraceBase)
         };
-        private static Color cActiveNode = System.Drawing.Color.FromArgb(255, 0, 63);
-        private static Color cSync = System.Drawing.Color.FromArgb(255, 0, 63);
+        private static Color cActiveNode = Color.FromArgb(255, 0, 63);
+        private static Color cSync = Color.FromArgb(255, 0, 63);
         private PrivateFontCollection pfc;
         public bool zoom = false;
 
@@ -242,14 +242,14 @@ namespace TASysTest
                 int[] EdgeTrace = new int[4];
                 lock (DisplayTemplate.lastEdges)
                 {
-                    int[] blaa = DisplayTemplate.lastEdges.ToArray();
-                    if (blaa.Length > 4)
-                        EdgeTrace = new int[4] { blaa[0], blaa[1], blaa[2], blaa[3] };
+                    int[] lastEdges = DisplayTemplate.lastEdges.ToArray();
+                    if (lastEdges.Length > 4)
+                        EdgeTrace = new int[4] { lastEdges[0], lastEdges[1], lastEdges[2], lastEdges[3] };
                     else
-                        EdgeTrace = blaa;
+                        EdgeTrace = lastEdges;
                 }
 
-                Color newE = System.Drawing.Color.FromArgb(255, cEdge);
+                Color edgeColor = Color.FromArgb(255, cEdge);
                 int plus = 0;
                 if (EdgeTrace.Length < 4)
                 {
@@ -259,15 +259,15 @@ namespace TASysTest
                 {
                     if (EdgeTrace[i] == e.Index)
                     {
-                        newE = cEdgeTrace[i + plus];
-                        using (Pen tracePen = new Pen(newE, 10))
+                        edgeColor = cEdgeTrace[i + plus];
+                        using (Pen tracePen = new Pen(edgeColor, 10))
                             for (int j = 0; j < Points.Count - 1; j++)
                                 graphic.DrawLine(tracePen, Points[j], Points[j + 1]);
                     }
                 }
 
-                newE = System.Drawing.Color.FromArgb(255, cEdge);
-                using (Pen edgePen = new Pen(newE))
+                edgeColor = Color.FromArgb(255, cEdge);
+                using (Pen edgePen = new Pen(edgeColor))
                     for (int j = 0; j < Points.Count - 1; j++)
                         graphic.DrawLine(edgePen, Points[j], Points[j + 1]);
 
@@ -287,7 +287,7 @@ namespace TASysTest
                         graphic.DrawArc(activePen, n.X - (NodeWidth + 5) / 2, n.Y - (NodeWidth + 5) / 2, NodeWidth + 5, NodeWidth + 5, frame + 60 * i, 50);
                 }
                 graphic.DrawEllipse(new Pen(cNode), n.X - NodeWidth / 2, n.Y - NodeWidth / 2, NodeWidth, NodeWidth);
-                graphic.DrawString(n.Name, TextFont, new SolidBrush(System.Drawing.Color.Black), n.X, n.Y + NodeWidth / 2);
+                graphic.DrawString(n.Name, TextFont, new SolidBrush(Color.Black), n.X, n.Y + NodeWidth / 2);
                 if (n.Invariant != string.Empty)
                     graphic.DrawString(n.Invariant, TextFont, new SolidBrush(cInvariant), n.X, n.Y + NodeWidth / 2+10);
                 if (n.Relevance != 0)
