@@ -28,7 +28,7 @@ namespace TASysTest
         private bool terminate = false;
         private static EventWaitHandle addGifFrame   = new AutoResetEvent(false);
         private int toolStripDelay = 100;
-        private bool bez = false;
+        private bool runFinished = false;
         private double _interval = 0.05;
 
         private const bool experiment = true;
@@ -57,29 +57,29 @@ namespace TASysTest
 
             tlp = new TableLayoutPanel();
             int tlpMinColumnCount = (int)(Math.Ceiling(Math.Sqrt(_panelsToUpdate.Count)));
-            int tlptMinRowCount = ((tlpMinColumnCount == _panelsToUpdate.Count) ? 1 : tlpMinColumnCount);
-            tlp.RowCount = tlptMinRowCount;
+            int tlpMinRowCount = ((tlpMinColumnCount == _panelsToUpdate.Count) ? 1 : tlpMinColumnCount);
+            tlp.RowCount = tlpMinRowCount;
             tlp.ColumnCount = tlpMinColumnCount;
             tlp.Location = new Point(12, 220);
             tlp.Size = new Size(Width - 36, Height - 220 - 72);
             for (int i = 0; i < tlpMinColumnCount; i++)
                 tlp.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f / tlpMinColumnCount));
 
-            for (int i = 0; i < tlptMinRowCount; i++)
-                tlp.RowStyles.Add(new RowStyle(SizeType.Percent, 100f / tlptMinRowCount));
+            for (int i = 0; i < tlpMinRowCount; i++)
+                tlp.RowStyles.Add(new RowStyle(SizeType.Percent, 100f / tlpMinRowCount));
 
             tlp.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 
-            var a = 212;
+            var top = 212;
             for (var i = 0; i < _panelsToUpdate.Count; i++)
             {
-                _panelsToUpdate[i].Top = 12 + a;
+                _panelsToUpdate[i].Top = 12 + top;
                 _panelsToUpdate[i].Left = 12;
                 _panelsToUpdate[i].Height = 200;
                 _panelsToUpdate[i].Width = Width - 24;
                 _panelsToUpdate[i].Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
                 tlp.Controls.Add(_panelsToUpdate[i], i % tlp.ColumnCount, i / tlp.ColumnCount);
-                a += 212;
+                top += 212;
             }
 
             this.Controls.Add(tlp);
@@ -103,8 +103,8 @@ namespace TASysTest
 
         private void timerAnimation_Tick(object sender, EventArgs e)
         {
-            var a = -1;
-            if(bez && _runtime.kolo < 11 && minToCloseCon.Value == 900 && minToCloseCon.Enabled)
+            var panelIndex = -1;
+            if(runFinished && _runtime.kolo < 11 && minToCloseCon.Value == 900 && minToCloseCon.Enabled)
             {
                 buttonRun.PerformClick();
             }
@@ -118,18 +118,18 @@ namespace TASysTest
                 if (zoomedPanel.zoom)
                 {
                     zoomedPanel.zoom = false;
-                    selectPanel(a);
+                    selectPanel(panelIndex);
                 }
                 zoomedPanel.Animate();
             } else
             {
                 foreach (var panel in _panelsToUpdate)
                 {
-                    a++;
+                    panelIndex++;
                     if (panel.zoom)
                     {
                         panel.zoom = false;
-                        selectPanel(a);
+                        selectPanel(panelIndex);
                     }
                     panel.Animate();
                 }
@@ -145,16 +145,16 @@ namespace TASysTest
                 tlpZ?.Dispose();
                 tlpZ = new TableLayoutPanel();
                 int tlpMinColumnCount = 1;
-                int tlptMinRowCount = 1;
-                tlpZ.RowCount = tlptMinRowCount;
+                int tlpMinRowCount = 1;
+                tlpZ.RowCount = tlpMinRowCount;
                 tlpZ.ColumnCount = tlpMinColumnCount;
                 tlpZ.Location = new Point(12, 220);
                 tlpZ.Size = new Size(Width - 36, Height - 220 - 72);
                 for (int i = 0; i < tlpMinColumnCount; i++)
                     tlpZ.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f / tlpMinColumnCount));
 
-                for (int i = 0; i < tlptMinRowCount; i++)
-                    tlpZ.RowStyles.Add(new RowStyle(SizeType.Percent, 100f / tlptMinRowCount));
+                for (int i = 0; i < tlpMinRowCount; i++)
+                    tlpZ.RowStyles.Add(new RowStyle(SizeType.Percent, 100f / tlpMinRowCount));
 
                 tlpZ.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 
@@ -300,9 +300,9 @@ namespace TASysTest
                 if (!_runtime.stopClock)
                 val++;
             }
-            _runtime.coverageStats.exporFinaltData("results"+_runtime.MLtype.ToString()+_runtime.statisticType.ToString()+_runtime.kolo.ToString()+".txt");
+            _runtime.coverageStats.exportFinalData("results"+_runtime.MLtype.ToString()+_runtime.statisticType.ToString()+_runtime.kolo.ToString()+".txt");
             _runtime.kolo++;
-            bez = true;
+            runFinished = true;
         }
 
         public void GifThread()
@@ -320,7 +320,7 @@ namespace TASysTest
         private void Bw_DoWorkFromTrace(object sender, DoWorkEventArgs e)
         {
             var log = e.Argument as TraceLogger;
-            var traveLog = log?.CompleteTrace;
+            var trace = log?.CompleteTrace;
             var cnt = 0;
             var step = 100;
             var saveGif = false;
@@ -349,19 +349,19 @@ namespace TASysTest
                     while (Heartbeat.MonotoneTime < start + val * _interval)
                         Thread.Sleep(0);
 
-                    if (!_runtime.StepFromTraceLine(traveLog?.TraceLines[cnt++]))
+                    if (!_runtime.StepFromTraceLine(trace?.TraceLines[cnt++]))
                     {
                         _runTest = false;
                         break;
                     }
 
-                    if (cnt >= traveLog?.TraceLines.Count)
+                    if (cnt >= trace?.TraceLines.Count)
                     {
                         _runTest = false;
                         break;
                     }
 
-                    if (saveGif && cnt > traveLog?.TraceLines.Count - step)
+                    if (saveGif && cnt > trace?.TraceLines.Count - step)
                     {
                         foreach (var tap in _panelsToUpdate)
                             tap.gifAddFrame();
@@ -430,7 +430,7 @@ namespace TASysTest
             if (_runTest)
                 return;
             _runTest = true;
-            bez = false;
+            runFinished = false;
             labelTraceCount.Text = @"Trace erased!";
             buttonStop.Enabled = true;
             covCritComboBox.Enabled = false;

@@ -41,7 +41,7 @@ namespace TASysTest.LearningModule
         }
 
         // Writes "<edges taken> <edges covered> <edges> <share>", then "<template> <edge index> <take count>" an edge a line
-        public void exporFinaltData(string path)
+        public void exportFinalData(string path)
         {
             using (var sw = new StreamWriter(path))
             {
