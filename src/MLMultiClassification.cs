@@ -17,13 +17,13 @@ namespace TASysTest {
 
             //  load data
             IDataView textLoader =
-                TextLoaderSaverCatalog.LoadFromTextFile<LearningData>(mlContext.Data, "Data/LearningData.txt", ' ', false, false, false, false);
+                mlContext.Data.LoadFromTextFile<LearningData>("Data/LearningData.txt", ' ', false, false, false, false);
             IEnumerable<LearningData> learningData = mlContext.Data.CreateEnumerable<LearningData>(textLoader, true);
 
             //  копия learningData с округленными значениями
-            List<LearningData> tmpLearningData = new List<LearningData>();
+            List<LearningData> roundedLearningData = new List<LearningData>();
             foreach (LearningData data in learningData) {
-                tmpLearningData.Add(new LearningData() {
+                roundedLearningData.Add(new LearningData() {
                     LabelAverage = (int)(data.LabelAverage + 0.5),
                     LabelMax = (int)(data.LabelMax + 0.5),
                     LabelMedian = (int)(data.LabelMedian + 0.5),
@@ -42,8 +42,7 @@ namespace TASysTest {
                     takeCount = data.takeCount
                 });
             }
-            IEnumerable<LearningData> tmp2 = tmpLearningData.AsEnumerable<LearningData>();
-            textLoader = mlContext.Data.LoadFromEnumerable(tmp2);
+            textLoader = mlContext.Data.LoadFromEnumerable(roundedLearningData);
 
             switch (statisticType) {
                 case StatisticType.Average:
