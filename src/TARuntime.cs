@@ -7,9 +7,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using TASysTest.Adaptation;
 using TASysTest.Properties;
-using Convert = System.Convert;
 using TASysTest.LearningModule;
-using System.Diagnostics;
 
 namespace TASysTest
 {
