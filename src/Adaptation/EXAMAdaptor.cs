@@ -133,15 +133,15 @@ namespace TASysTest.Adaptation
       {
         using (var stream = new TcpClient(_hostName, _port).GetStream())
         {
-          var method_call = new Command
+          var methodCall = new Command
           (
             Command.Type.Execute,
             name + ".getInstance()." + call + "(" + tokens[1]
           ).RawData;
-          stream.Write(method_call, 0, method_call.Length);
+          stream.Write(methodCall, 0, methodCall.Length);
 
-          int bytes = stream.Read(method_call, 0, method_call.Length);
-          var response = new Response(method_call, bytes);
+          int bytes = stream.Read(methodCall, 0, methodCall.Length);
+          var response = new Response(methodCall, bytes);
           return response.Payload;
         }
       }
